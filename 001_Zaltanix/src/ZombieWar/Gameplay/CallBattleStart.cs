@@ -1,0 +1,54 @@
+using Zaltanix.ZombieWar.Gameplay.Characters;
+using Zaltanix.ZombieWar.Gameplay.Character;
+using Zaltanix.ZombiesWar.Gameplay;
+using System;
+using Zaltanix.ZombiesWar.Utils.Server.Responses;
+using Zaltanix.ZombiesWar.Utils.Server.Calls.BattleZone;
+using zaltanix.coreserver;
+using zaltanix.coreserver.calls;
+using zaltanix.corebase;
+using zaltanix.corebase.user;
+using Zenject;
+using UnityEngine;
+
+namespace Zaltanix.ZombieWar.Gameplay {
+    /// <summary>
+    /// Request that starts an online battle against the given enemy.
+    /// </summary>
+    public class CallBattleStart : CallBase {
+        
+        [Inject(Id="localplayer")]
+        public IGameDynamicModel dynamicData;
+        
+        [Inject(Id="localplayer")]
+        public UserModel player;
+        /// <summary>
+        /// Nothing in this class writes this field.
+        /// </summary>
+        public string lastBattleToken;
+		
+		[Inject]
+               public CallBattleStart (CoreServerSettings settings) {
+			command = "/Battle/Start";
+			AddParameter("session",settings.session);
+		}
+		
+		public string enemyId{
+			set {
+				AddParameter("enemyId",value);
+			}
+		}
+
+        /// <summary>
+        /// The server timestamp is taken at send time so it reflects when the request left, not
+        /// when it was built.
+        /// </summary>
+        public override void Call (Action<CallBase> actionOnOk=null, Action<CallBase> actionOnFail=null){
+            AddParameter<int>("time", _serverTimeController.GetServerTimestamp());
+            base.Call(actionOnOk, actionOnFail);
+		}
+
+
+        public class Factory : CallCreator<CallBattleStart>{}
+    }
+}
