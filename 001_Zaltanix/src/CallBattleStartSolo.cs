@@ -1,9 +1,5 @@
-using Zaltanix.ZombieWar.Gameplay.Characters;
-using Zaltanix.ZombieWar.Gameplay.Character;
 using Zaltanix.ZombiesWar.Gameplay;
 using System;
-using Zaltanix.ZombiesWar.Utils.Server.Responses;
-using Zaltanix.ZombiesWar.Utils.Server.Calls.BattleZone;
 using zaltanix.coreserver;
 using zaltanix.coreserver.calls;
 using zaltanix.corebase;
@@ -42,9 +38,9 @@ public class CallBattleStartSolo : CallBase {
         /// The timestamp is added here rather than in the constructor so it matches the moment of
         /// sending.
         /// </summary>
-        public override void Call (Action<CallBase> actionOnOk=null, Action<CallBase> actionOnFail=null){
+        public override void Call (Action<CallBase> onSuccess=null, Action<CallBase> onFailure=null){
             AddParameter<int>("time", _serverTimeController.GetServerTimestamp());
-            base.Call(actionOnOk, actionOnFail);
+            base.Call(onSuccess, onFailure);
 		}
 
 

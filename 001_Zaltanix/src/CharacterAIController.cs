@@ -8,8 +8,6 @@ using Zaltanix.ZombiesWar.Gameplay;
 using Zaltanix.ZombiesWar.Gameplay.Attack;
 using Zaltanix.ZombiesWar.Gameplay.Health;
 using Zaltanix.ZombiesWar.Gameplay.Sight;
-using Zaltanix.ZombiesWar.Gameplay.Vehicle;
-using Zaltanix.ZombiesWar.NetBase;
 using Zaltanix.ZombiesWar.Utils.Behaviours;
 using UnityEngine;
 using Zenject;

@@ -343,7 +343,7 @@ namespace zaltanix.chests {
             return result;
         }
 
-        public int GetOpenInstantlyPriceQuantity( ChestModel chestModel, out TimeSpan timeLeft ) {
+        public int GetOpenInstantlyPriceQuantity( ChestModel chestModel, ref TimeSpan timeLeft ) {
             timeLeft   = GetOpenTimeLeft(chestModel);
             var result = GetOpenInstantlyPriceQuantity(timeLeft);
 
@@ -431,7 +431,9 @@ namespace zaltanix.chests {
         private bool ValidateResources(ChestDynamicModel chestModel) {
             var resources         = _buildingsController.resources;
             var playerPremium     = resources.GetPremium();
-            var requiredPremium   = GetOpenInstantlyPriceQuantity(chestModel, out TimeSpan timeLeft);
+            TimeSpan timeLeft     = default(TimeSpan);
+            var chest             = _chestWarehouse.Find(chestModel.id);
+            var requiredPremium   = chest != null ? GetOpenInstantlyPriceQuantity(chest, ref timeLeft) : GetOpenInstantlyPriceQuantity(chestModel, out timeLeft);
 
             if (playerPremium < requiredPremium) {
                 return false;

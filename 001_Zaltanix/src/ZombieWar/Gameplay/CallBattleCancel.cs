@@ -1,8 +1,4 @@
-using Zaltanix.ZombieWar.Gameplay.Characters;
-using Zaltanix.ZombieWar.Gameplay.Character;
 using Zaltanix.ZombiesWar.Gameplay;
-using Zaltanix.ZombiesWar.Utils.Server.Responses;
-using Zaltanix.ZombiesWar.Utils.Server.Calls.BattleZone;
 using zaltanix.coreserver;
 using zaltanix.coreserver.calls;
 using zaltanix.corebase;

@@ -1,9 +1,5 @@
-using Zaltanix.ZombieWar.Gameplay.Characters;
-using Zaltanix.ZombieWar.Gameplay.Character;
 using Zaltanix.ZombiesWar.Gameplay;
 using System;
-using Zaltanix.ZombiesWar.Utils.Server.Responses;
-using Zaltanix.ZombiesWar.Utils.Server.Calls.BattleZone;
 using Zaltanix.ZombiesWar.User;
 using zaltanix.coreserver;
 using zaltanix.coreserver.calls;

@@ -1,9 +1,5 @@
-using Zaltanix.ZombieWar.Gameplay.Characters;
-using Zaltanix.ZombieWar.Gameplay.Character;
 using Zaltanix.ZombiesWar.Gameplay;
 using System;
-using Zaltanix.ZombiesWar.Utils.Server.Responses;
-using Zaltanix.ZombiesWar.Utils.Server.Calls.BattleZone;
 using zaltanix.coreserver;
 using zaltanix.coreserver.calls;
 using zaltanix.corebase;
@@ -43,9 +39,9 @@ namespace Zaltanix.ZombieWar.Gameplay {
         /// The server timestamp is taken at send time so it reflects when the request left, not
         /// when it was built.
         /// </summary>
-        public override void Call (Action<CallBase> actionOnOk=null, Action<CallBase> actionOnFail=null){
+        public override void Call (Action<CallBase> onSuccess=null, Action<CallBase> onFailure=null){
             AddParameter<int>("time", _serverTimeController.GetServerTimestamp());
-            base.Call(actionOnOk, actionOnFail);
+            base.Call(onSuccess, onFailure);
 		}
 
 

@@ -6,19 +6,12 @@ using Zaltanix.Core.Game.Utils.Pools;
 using Zaltanix.Messaging;
 using Zaltanix.ZombiesWar.Gameplay;
 using Zaltanix.ZombiesWar.Gameplay.Areas;
-using Zaltanix.ZombiesWar.Messages;
-using Zaltanix.ZombiesWar.Model.Effects;
-using Zaltanix.ZombiesWar.Model.Idle;
-using Zaltanix.ZombiesWar.Model.Movements;
-using Zaltanix.ZombiesWar.Model.Targeting;
 using Zaltanix.ZombiesWar.Ui.Widgets;
-using Zaltanix.ZombiesWar.Utils.Data;
 using Zaltanix.ZombiesWar.Utils.Behaviours;
 using Zaltanix.ZombiesWar.Model.Factions;
 using Zaltanix.ZombiesWar.Model.Battle;
 using DG.Tweening;
 using UnityEngine;
-using Zaltanix.Analytics.Unity.Utils;
 
 namespace Zaltanix.ZombiesWar.Controllers
 {   

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Zaltanix.ZombiesWar.Messages;
 using Zaltanix.ZombiesWar.Model.Factions;
 using Zaltanix.ZombiesWar.Ui.Widgets;
 using Zaltanix.ZombiesWar.Utils.Behaviours;

@@ -1,15 +1,12 @@
 using System;
 using Zaltanix.Messaging;
-using Zaltanix.ZombieWar.Model.Base;
 using Zaltanix.ZombieWar.Model.Characters;
 using Zaltanix.ZombiesWar.Characters;
-using Zaltanix.ZombiesWar.Configuration.Characters;
 using Zaltanix.ZombiesWar.Controllers.Battle;
 using Zaltanix.ZombiesWar.Gameplay.Health.Events;
 using Zaltanix.ZombiesWar.Model;
 using Zaltanix.ZombiesWar.Model.Battle;
 using Zaltanix.ZombiesWar.Ui.Widgets;
-using Zaltanix.ZombiesWar.Utils.Animations;
 using UnityEngine;
 using Zenject;
 

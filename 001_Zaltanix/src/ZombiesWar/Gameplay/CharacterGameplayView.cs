@@ -1,10 +1,5 @@
 using System;
 using DG.Tweening;
-using Zaltanix.ZombiesWar.Clients.Game;
-using Zaltanix.ZombiesWar.Clients.Game.Gameplay;
-using Zaltanix.ZombiesWar.Clients.Game.Gameplay.Behaviours;
-using Zaltanix.ZombiesWar.Clients.Game.Gameplay.Characters;
-using Zaltanix.ZombiesWar.Clients.Game.Gameplay.Characters.Behaviours;
 using Zaltanix.ZombiesWar.Utils.Behaviours;
 using Zaltanix.ZombiesWar.Model;
 using Zaltanix.ZombiesWar.Model.Battle;

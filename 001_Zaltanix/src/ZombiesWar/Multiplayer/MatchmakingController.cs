@@ -1,8 +1,6 @@
 using ExitGames.Client.Photon;
 using Newtonsoft.Json;
 using zaltanix.corebase;
-using zaltanix.corebase.extensions;
-using Zaltanix.Game;
 using Zaltanix.ZombieWar.Game.Model;
 using Zaltanix.ZombiesWar.User;
 using Zaltanix.ZombiesWar.Gameplay;

@@ -1,5 +1,4 @@
 using Zaltanix.Core.Analytics;
-using Zaltanix.Core.Controllers.UI;
 using Zaltanix.ZombiesWar.Controllers.Battle;
 using Zaltanix.ZombiesWar.Gameplay;
 using Zaltanix.ZombiesWar.Ui.Menus;
@@ -12,11 +11,9 @@ using UnityEngine;
 using Zenject;
 using Zaltanix.ZombiesWar.Base;
 using Zaltanix.ZombiesWar.User;
-using Zaltanix.ZombiesWar.Utils.Log;
 using PhotonHashtable = ExitGames.Client.Photon.Hashtable;
 using System.Collections.Generic;
 using Zaltanix.ZombiesWar.Utils;
-using Zaltanix.ZombieWar.Controllers.Battle.Specific;
 using zaltanix.coreserver.calls;
 using zaltanix.corebase.user;
 using zaltanix.corebase;

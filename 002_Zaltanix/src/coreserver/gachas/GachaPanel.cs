@@ -6,7 +6,6 @@ using Zaltanix.Core.Game.Utils;
 using Zenject;
 using zaltanix.ui;
 using UnityEngine.UI;
-using Zaltanix.GameConfig;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 

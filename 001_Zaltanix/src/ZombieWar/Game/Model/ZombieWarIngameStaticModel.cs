@@ -1,5 +1,4 @@
 using zaltanix.corebase;
-using Zaltanix.Frameworks.Geometry;
 using Zaltanix.ZombiesWar.Ai;
 using Zaltanix.ZombiesWar.Gameplay;
 using Zaltanix.ZombiesWar.User;
@@ -9,7 +8,6 @@ using UnityEngine;
 using Zenject;
 using Zaltanix.ZombiesWar.Characters;
 using Zaltanix.ZombiesWar.Utils;
-using Zaltanix.Frameworks.Pathfinding;
 
 namespace Zaltanix.ZombieWar.Game.Model
 {

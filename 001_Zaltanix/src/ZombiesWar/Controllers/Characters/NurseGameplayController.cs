@@ -1,7 +1,6 @@
 using UnityEngine;
 using Zaltanix.ZombiesWar.Characters;
 using Zaltanix.ZombieWar.Model.Characters;
-using Zaltanix.ZombiesWar.Ui.Behaviours;
 using Zaltanix.ZombiesWar.Gameplay;
 using Zaltanix.ZombiesWar.Gameplay.Areas;
 using Zaltanix.ZombiesWar.Model.Battle;

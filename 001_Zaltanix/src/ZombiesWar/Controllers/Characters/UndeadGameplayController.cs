@@ -2,8 +2,6 @@ using Zaltanix.ZombiesWar.Characters;
 using Zaltanix.ZombiesWar.Gameplay;
 using Zaltanix.ZombiesWar.Gameplay.Areas;
 using Zaltanix.ZombiesWar.Model.Battle;
-using Zaltanix.ZombiesWar.Model.Effects;
-using Zaltanix.ZombiesWar.Ui.Effects;
 using Zaltanix.ZombiesWar.Ui.Widgets;
 using UnityEngine;
 using Zaltanix.ZombieWar.Model.Characters;

@@ -1,18 +1,9 @@
 using DG.Tweening;
 using Zaltanix.Core.Game.Utils.Pools;
-using Zaltanix.ZombiesWar.Clients.Game.Gameplay.Characters;
-using Zaltanix.ZombiesWar.Clients.Game.Gameplay;
-using Zaltanix.ZombiesWar.Clients.Game.Gameplay.Characters.Behaviours;
 using Zaltanix.ZombiesWar.Model.Factions;
-using Zaltanix.ZombiesWar.Repositories;
-using Zaltanix.ZombiesWar.Messages;
-using Zaltanix.ZombiesWar.Command;
 using Zaltanix.ZombiesWar.Controllers.Battle;
 using Zaltanix.ZombiesWar.User;
 using ExitGames.Client.Photon;
-using Zaltanix.ZombiesWar.Clients.Game.Gameplay.Behaviours;
-using Zaltanix.ZombiesWar.Modals.Gameplay;
-using Zaltanix.ZombiesWar.Commands.Patterns;
 using UnityEngine;
 using Zenject;
 

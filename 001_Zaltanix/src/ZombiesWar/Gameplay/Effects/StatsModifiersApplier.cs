@@ -1,6 +1,4 @@
 using System;
-using Zaltanix.ZombiesWar.Clients.Game.Gameplay;
-using Zaltanix.ZombiesWar.Clients.Game.Gameplay.Characters;
 using Zaltanix.ZombiesWar.Model;
 using Zaltanix.ZombiesWar.Controllers.Battle;
 using Zaltanix.ZombiesWar.Model.Factions;

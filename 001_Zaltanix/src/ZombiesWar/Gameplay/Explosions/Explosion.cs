@@ -1,25 +1,17 @@
 using System;
 using Zaltanix.ZombiesWar.Gameplay.Areas;
-using Zaltanix.ZombiesWar.Gameplay.Pooling;
-using Zaltanix.ZombiesWar.Gameplay.Pooling.Behaviours;
 using Zaltanix.ZombiesWar.Model.Battle;
-using Zaltanix.Core.Game.Services;
 using Zaltanix.Core.Game.Audio;
-using Zaltanix.Core.Game.Components.Camera;
 using Zaltanix.Core.Game;
-using Zaltanix.ZombiesWar.Gameplay.Backgrounds;
 using Zaltanix.ZombiesWar.Gameplay.Characters;
 using Zaltanix.ZombiesWar.Utils;
 using Zaltanix.ZombiesWar.Utils.Behaviours;
-using Zaltanix.ZombiesWar.Utils.Behaviours.Scales;
-using Zaltanix.ZombiesWar.Utils.Extensions;
 using DG.Tweening;
 
 using UnityEngine;
 using Zenject;
 using Zaltanix.ZombiesWar.Model.Factions;
 using Zaltanix.ZombiesWar.Controllers.Battle;
-using Zaltanix.ZombiesWar.Clients.Game;
 
 namespace Zaltanix.ZombiesWar.Gameplay.Explosions
 {

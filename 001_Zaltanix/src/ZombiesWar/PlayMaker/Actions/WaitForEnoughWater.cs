@@ -1,5 +1,4 @@
 using Zaltanix.ZombiesWar.Controllers.Battle;
-using Zaltanix.ZombiesWar.Deck;
 using HutongGames.PlayMaker;
 using UnityEngine;
 

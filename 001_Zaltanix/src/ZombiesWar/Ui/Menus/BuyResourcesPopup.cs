@@ -7,7 +7,6 @@ using UnityEngine.UI;
 using zaltanix.corebase.user;
 using zaltanix.ui;
 using Zaltanix.Core.Game.AssetsProviders;
-using Zaltanix.Core.Game.AudioProviders;
 using Zaltanix.Core.Game.Utils;
 using Zaltanix.Core.Game.Utils.ExtensionMethods;
 using Zaltanix.ZombiesWar.Model;

@@ -3,7 +3,6 @@ using zaltanix.corebase;
 using Zaltanix.Core.Game.AssetsProviders;
 using Zaltanix.Core.Game.Stats;
 using Zaltanix.Core.Game.Utils.Pools;
-using Zaltanix.Core.UI.Widgets;
 using Zaltanix.Messaging;
 using Zaltanix.ZombieWar.Game.Model;
 using Zaltanix.ZombiesWar.Gameplay;
@@ -11,7 +10,6 @@ using Zaltanix.ZombiesWar.Ui.Widgets;
 using Zaltanix.ZombiesWar.Utils.Localization;
 using TMPro;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Zenject;
 

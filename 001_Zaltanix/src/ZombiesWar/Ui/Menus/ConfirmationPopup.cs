@@ -1,14 +1,11 @@
 using System;
 using Zaltanix.Core.Game.AssetsProviders;
 using Zaltanix.ZombiesWar.Model;
-using Zaltanix.ZombiesWar.Model.Database;
 using Zaltanix.ZombiesWar.Ui.Widgets;
 using zaltanix.ui;
 using TMPro;
 using Zenject;
 using DoozyUI;
-using UnityEngine.Serialization;
-using ZombiesWar.Tools.Utils;
 using UnityEngine;
 
 namespace Zaltanix.ZombiesWar.Ui.Menus
@@ -147,7 +144,6 @@ namespace Zaltanix.ZombiesWar.Ui.Menus
 
         public override void OnCloseButtonClick()
         {
-            base.OnCloseButtonClick();
             // Closing acts as cancel when the cancel button is shown, and as accept when the popup
             // is a single-button notice, so a callback always runs.
             if (_cancelButton.activeInHierarchy)

@@ -4,7 +4,6 @@ using System.Linq;
 using zaltanix.tutorial;
 using Zaltanix.Core.Analytics;
 using Zaltanix.Core.Game.Audio;
-using Zaltanix.Core.Utils;
 using Zaltanix.Frameworks.MVC;
 using Zaltanix.Messaging;
 using Zaltanix.Zombies.UI.Widgets.Gacha;
@@ -14,7 +13,6 @@ using Zaltanix.ZombiesWar.Systems.Gacha;
 using Zaltanix.ZombiesWar.Ui.Widgets.Gacha;
 using Zaltanix.ZombiesWar.Utils;
 using Zaltanix.ZombiesWar.Utils.Behaviours;
-using Zaltanix.ZombiesWar.Utils.Data;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
@@ -74,7 +72,7 @@ namespace Zaltanix.ZombiesWar.Ui.Menus
             _audioSystem = audioSystem;
         }
 
-        public void SetupGacha(string id, GachaPrizeModel[] prizes, string visualBox, string context, Action onFinishAction)
+        public void SetupGacha(string id, GachaPrizeModel[] prizes, string visualBox, string context, Action onFinishAction = null)
         {
             _gachaId = id;
             // Adds to whatever is already queued, while the id, visual box, context and finish

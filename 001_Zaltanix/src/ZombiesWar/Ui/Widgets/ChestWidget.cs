@@ -14,7 +14,6 @@ using zaltanix.chests;
 using zaltanix.corebase;
 using zaltanix.coreserver.calls.gachas;
 using zaltanix.coreserver.controllers;
-using zaltanix.coreserver.payloads;
 using zaltanix.tutorial;
 using zaltanix.video;
 using Zenject;

@@ -44,14 +44,11 @@ namespace Zaltanix.ZombiesWar.Ui.Widgets
 
 		private void SetPositiveProgress(float alpha)
 		{
-			if (_sequence == null)
-			{
-				_sequence = DG.Tweening.DOTween.Sequence();
-			}
-			else if (!_sequence.IsComplete())
+			if (_sequence != null && !_sequence.IsComplete())
 			{
 				_sequence.Complete();
 			}
+			_sequence = DG.Tweening.DOTween.Sequence();
 
 			const float progressBackgroundDelay = 0.5f;
 
@@ -65,14 +62,11 @@ namespace Zaltanix.ZombiesWar.Ui.Widgets
 
 		private void SetNegativeProgress(float alpha)
 		{
-			if (_sequence == null)
-			{
-				_sequence = DG.Tweening.DOTween.Sequence();
-			}
-			else if (!_sequence.IsComplete())
+			if (_sequence != null && !_sequence.IsComplete())
 			{
 				_sequence.Complete();
 			}
+			_sequence = DG.Tweening.DOTween.Sequence();
 
 			// A drop eases to the target in 0.1 s.
 			_sequence.Append(DG.Tweening.DOTween.To(() => _primaryBar.value, i => _primaryBar.value = i, alpha, 0.1f)

@@ -1,0 +1,6 @@
+namespace Zaltanix.ZombiesWar.Gameplay
+{
+    public interface ICharacter : IEntity
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Zaltanix.ZombiesWar.Model.Battle
+{
+    public enum EDamageType
+    {
+        Melee,
+        Ranged,
+        Fire
+    }
+}

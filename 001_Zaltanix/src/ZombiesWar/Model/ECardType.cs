@@ -1,0 +1,10 @@
+namespace Zaltanix.ZombiesWar.Model
+{
+    public enum ECardType
+    {
+        Character,
+        Spell,
+        Turret,
+        Vehicle
+    }
+}

@@ -1,0 +1,8 @@
+namespace Zaltanix.ZombiesWar.Model
+{
+    public enum EResource
+    {
+        Gold,
+        Gems
+    }
+}

@@ -1,0 +1,9 @@
+namespace Zaltanix.ZombiesWar.Model.Factions
+{
+    public enum EFactionRelationship
+    {
+        Friendly,
+        Enemy,
+        Neutral
+    }
+}

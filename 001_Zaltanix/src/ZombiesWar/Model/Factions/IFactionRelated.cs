@@ -1,0 +1,7 @@
+namespace Zaltanix.ZombiesWar.Model.Factions
+{
+    public interface IFactionRelated
+    {
+        IFaction Faction { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Zaltanix.ZombiesWar.Ui.Menus
+{
+    /// <summary>The player's characters and deck.</summary>
+    public class SquadMenu : ZombiesWarBasicMenu
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Zaltanix.ZombiesWar.Ui.Widgets
+{
+    public enum FlyingParticlesType
+    {
+        COINS,
+        GEMS,
+        XP
+    }
+}

@@ -1,0 +1,8 @@
+namespace Zaltanix.ZombiesWar.Utils.Behaviours
+{
+    public interface IInitializable
+    {
+        bool IsInitialized { get; }
+        void Initialize();
+    }
+}

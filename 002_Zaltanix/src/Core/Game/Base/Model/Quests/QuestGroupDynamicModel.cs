@@ -1,0 +1,6 @@
+namespace Zaltanix.Core.Game.Base.Model.Quests
+{
+    public class QuestGroupDynamicModel
+    {
+    }
+}

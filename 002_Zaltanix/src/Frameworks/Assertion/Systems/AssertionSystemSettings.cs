@@ -1,0 +1,10 @@
+using UnityEngine;
+
+namespace Zaltanix.Frameworks.Assertion.Systems {
+    /// <summary>
+    /// Settings asset of the assertion system, bound by DebugSettings; it holds no options yet.
+    /// </summary>
+    [CreateAssetMenu(fileName = "AssertionSystemSettings", menuName = "Settings/Assertion System")]
+    public class AssertionSystemSettings : ScriptableObject {
+    }
+}

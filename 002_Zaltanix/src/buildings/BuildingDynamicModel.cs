@@ -1,0 +1,7 @@
+using Newtonsoft.Json;
+
+namespace zaltanix.buildings {
+    public class BuildingDynamicModel {
+        [JsonProperty] public string templateId;
+    }
+}

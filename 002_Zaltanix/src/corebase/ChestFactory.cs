@@ -1,0 +1,6 @@
+using Zenject;
+
+namespace zaltanix.corebase {
+    public class ChestFactory : Factory<ChestModel> {
+    }
+}

@@ -1,0 +1,6 @@
+using Zaltanix.Core.Game.Base.Warehouses;
+
+namespace zaltanix.corebase {
+    public class ChestWarehouse : Warehouse<ChestModel> {
+    }
+}

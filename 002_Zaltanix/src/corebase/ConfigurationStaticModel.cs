@@ -1,0 +1,4 @@
+namespace zaltanix.corebase {
+    public class ConfigurationStaticModel {
+    }
+}

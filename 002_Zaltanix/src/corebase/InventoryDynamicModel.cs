@@ -1,0 +1,7 @@
+using Newtonsoft.Json;
+
+namespace zaltanix.corebase {
+    public class InventoryDynamicModel {
+        [JsonProperty] public string templateId;
+    }
+}

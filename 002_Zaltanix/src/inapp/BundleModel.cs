@@ -1,0 +1,4 @@
+namespace zaltanix.inapp {
+    public class BundleModel {
+    }
+}

@@ -1,0 +1,15 @@
+namespace zaltanix.taskmanager
+{
+    /// <summary>
+    /// A unit of work run by the task manager: Start runs the task's DoStart.
+    /// </summary>
+    public abstract class Task
+    {
+        public void Start()
+        {
+            DoStart();
+        }
+
+        protected abstract void DoStart();
+    }
+}

@@ -1,0 +1,25 @@
+// Stand-in for Unity's UnityEngine.Behaviour (engine not available here).
+namespace UnityEngine
+{
+    public class Behaviour : Component
+    {
+        [SerializeField] private bool m_Enabled = true;
+
+        /// <summary>Enabling runs OnEnable and disabling OnDisable, when the object is active.</summary>
+        public bool enabled
+        {
+            get => m_Enabled;
+            set
+            {
+                if (m_Enabled == value) return;
+                m_Enabled = value;
+                if (this is MonoBehaviour mb && gameObject.activeInHierarchy && mb.Awoken)
+                {
+                    mb.Call(value ? "OnEnable" : "OnDisable");
+                }
+            }
+        }
+
+        public bool isActiveAndEnabled => m_Enabled && gameObject != null && gameObject.activeInHierarchy;
+    }
+}
