@@ -12,6 +12,7 @@ using Zaltanix.ZombiesWar.PlayMaker.Actions;
 using Zaltanix.ZombiesWar.Ui.Widgets.Cards;
 using Zaltanix.ZombiesWar.Ui.Menus;
 using Zaltanix.ZombiesWar.User;
+using ZombiesWar.Example;
 
 namespace ZombiesWar.Tests
 {
@@ -202,8 +203,7 @@ namespace ZombiesWar.Tests
                 Assert.False(string.IsNullOrEmpty(scene.Data.LastBattleToken));
                 int elo = scene.ServerPlayer.Elo;
                 Kill(scene, battle.EnemyFaction.MainVehicle);
-                scene.Run(1f);
-                scene.Act(new FinishBattle());
+                Assert.True(scene.PlayToEnd(2f));
                 Assert.False(battle.IsPlaying);
                 Assert.Contains("FINISH BATTLE", scene.Fsm.ReceivedEvents);
                 Assert.True(scene.ServerPlayer.Elo > elo);

@@ -1,13 +1,11 @@
 using System;
 using System.Collections.Generic;
-using BehaviorDesigner.Runtime;
 using GameServer;
 using HutongGames.PlayMaker;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using Zaltanix.Core.Analytics;
-using Zaltanix.Core.Game.Base.Model.Sales;
 using Zaltanix.Core.Game.Base.Warehouses;
 using Zaltanix.Core.Game.Server.Engine;
 using Zaltanix.Core.Game.Utils.Pools;
@@ -16,7 +14,6 @@ using Zaltanix.ZombiesWar;
 using Zaltanix.ZombiesWar.Controllers;
 using Zaltanix.ZombiesWar.Controllers.Battle;
 using Zaltanix.ZombiesWar.Gameplay;
-using Zaltanix.ZombiesWar.Gameplay.Effects;
 using Zaltanix.ZombiesWar.Gameplay.Explosions;
 using Zaltanix.ZombiesWar.Gameplay.Spawn;
 using Zaltanix.ZombiesWar.Gameplay.Spells;
@@ -29,7 +26,6 @@ using Zaltanix.ZombiesWar.Ui;
 using Zaltanix.ZombiesWar.Ui.Menus;
 using Zaltanix.ZombiesWar.Ui.Widgets;
 using Zaltanix.ZombiesWar.Ui.Widgets.Cards;
-using zaltanix.buildings;
 using zaltanix.chests;
 using zaltanix.resources;
 using Zaltanix.Core.Game.AssetsProviders;
@@ -48,6 +44,7 @@ using Zenject;
 using ZombiesWar.Ui.Widgets;
 using static ZombiesWar.Tests.UnitPrefabs;
 using PlayerSettings = Zaltanix.ZombiesWar.Settings.Battle.SceneSettings.PlayerSettings;
+using ZombiesWar.Example;
 
 namespace ZombiesWar.Tests
 {
@@ -148,6 +145,24 @@ namespace ZombiesWar.Tests
             Machine.StartBot();
             Receiver.OnStartPreparingVisuals();
             Battle.Initialize();
+        }
+
+        /// <summary>
+        /// Steps the started battle until it asks its FSM to finish (at most maxSeconds), then
+        /// runs the FSM's FinishBattle step: the end call and the end menu. False if it never ended.
+        /// </summary>
+        public bool PlayToEnd(float maxSeconds)
+        {
+            for (var elapsed = 0f; !Fsm.ReceivedEvents.Contains("ZOMBIEWAR / FINISH_BATTLE"); elapsed += Frame)
+            {
+                if (elapsed >= maxSeconds)
+                {
+                    return false;
+                }
+                EngineLoop.Step(Frame);
+            }
+            Act(new FinishBattle());
+            return true;
         }
 
         public void Run(float seconds)

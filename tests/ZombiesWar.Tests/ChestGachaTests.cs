@@ -26,7 +26,7 @@ using zaltanix.chests;
 using zaltanix.coreserver.calls.gachas;
 using zaltanix.coreserver.gachas;
 using Zenject;
-using static ZombiesWar.Tests.MenuPrefabs;
+using static ZombiesWar.Example.MenuPrefabs;
 
 /// <summary>Chest slots, the gacha opening menu, the gacha panel and level milestones, built as their prefabs hold them.</summary>
 public class ChestGachaTests : IDisposable

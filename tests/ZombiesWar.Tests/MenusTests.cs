@@ -21,7 +21,7 @@ using Zaltanix.ZombiesWar.Ui.Widgets;
 using Zaltanix.ZombiesWar.Utils.Localization;
 using Zaltanix.ZombieWar.Gameplay;
 using Zenject;
-using static ZombiesWar.Tests.MenuPrefabs;
+using static ZombiesWar.Example.MenuPrefabs;
 using MenuType = Zaltanix.ZombiesWar.Ui.ZombiesWarMenuProvider.MenuType;
 
 namespace ZombiesWar.Tests

@@ -15,6 +15,7 @@ using Zaltanix.ZombiesWar.Ui.Menus;
 using Zaltanix.ZombiesWar.User;
 using Zaltanix.ZombiesWar.Utils.Localization;
 using zaltanix.coreserver.calls;
+using ZombiesWar.Example;
 
 namespace ZombiesWar.Tests
 {

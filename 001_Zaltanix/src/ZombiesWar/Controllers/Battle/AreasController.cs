@@ -4,19 +4,16 @@ using Zaltanix.ZombiesWar.Gameplay.Spawn;
 namespace Zaltanix.ZombiesWar.Controllers.Battle
 {
     /// <summary>
-    /// The battle's areas once the factions exist: where each side may deploy and the whole field.
+    /// The battle's areas once the factions exist. The local side deploys by input on its own
+    /// area and spells on the whole field; the enemy's area is where the bot deploys.
     /// </summary>
     public class AreasController : MonoBehaviour
     {
-        public SpawnArea PlayerArea { get; private set; }
         public SpawnArea EnemyArea { get; private set; }
-        public SpawnArea ScenePlane { get; private set; }
 
         public void Initialize(SpawnArea playerArea, SpawnArea enemyArea, SpawnArea scenePlane)
         {
-            PlayerArea = playerArea;
             EnemyArea = enemyArea;
-            ScenePlane = scenePlane;
         }
 
         /// <summary>

@@ -12,7 +12,7 @@ namespace Zaltanix.ZombiesWar.Controllers.Battle
     /// </summary>
     public class ReplayController
     {
-        public class Entry
+        private class Entry
         {
             public float Time;
             public string Event;

@@ -8,23 +8,23 @@ using Zaltanix.ZombiesWar.Ui;
 using Zaltanix.ZombiesWar.Ui.Menus;
 using Zenject;
 
-namespace ZombiesWar.Tests
+namespace ZombiesWar.Example
 {
     /// <summary>
-    /// The menus prefab as the scene holds it: the provider with one child per menu (named after
+    /// The menus prefab as the scene holds it (for the example and the tests): the provider with one child per menu (named after
     /// the menu, or its MenuType), each component's serialized fields filled with child objects
     /// (arrays empty). Step once after injecting: the provider sets its menus up in Start.
     /// </summary>
-    internal static class MenuPrefabs
+    public static class MenuPrefabs
     {
-        internal static readonly Type[] CommonMenus =
+        public static readonly Type[] CommonMenus =
         {
             typeof(MainBar), typeof(LoadingScreen), typeof(ConfirmationPopup), typeof(BuyResourcesPopup),
             typeof(BuyPremiumPopup), typeof(ShopMenu), typeof(OptionsMenu), typeof(MainMenu)
         };
 
         /// <summary>Builds the provider and its menus (hidden), binds the provider, then injects them all.</summary>
-        internal static ZombiesWarMenuProvider BuildMenus(DiContainer container, params Type[] menus)
+        public static ZombiesWarMenuProvider BuildMenus(DiContainer container, params Type[] menus)
         {
             var provider = new GameObject("Menus", typeof(RectTransform)).AddComponent<ZombiesWarMenuProvider>();
             container.BindInstance(provider);
@@ -40,17 +40,17 @@ namespace ZombiesWar.Tests
             return provider;
         }
 
-        internal static ZombiesWarBasicMenu AddMenu(ZombiesWarMenuProvider provider, Type type, string name)
+        public static ZombiesWarBasicMenu AddMenu(ZombiesWarMenuProvider provider, Type type, string name)
         {
             var menu = (ZombiesWarBasicMenu)Fill(Child(provider.transform, name).AddComponent(type));
             menu.gameObject.SetActive(false);
             return menu;
         }
 
-        internal static T Menu<T>(ZombiesWarMenuProvider provider) where T : ZombiesWarBasicMenu =>
+        public static T Menu<T>(ZombiesWarMenuProvider provider) where T : ZombiesWarBasicMenu =>
             provider.GetComponentsInChildren<T>(true).First(menu => menu.GetType() == typeof(T));
 
-        internal static GameObject Child(Transform parent, string name)
+        public static GameObject Child(Transform parent, string name)
         {
             var child = new GameObject(name, typeof(RectTransform));
             child.transform.SetParent(parent, false);
@@ -58,7 +58,7 @@ namespace ZombiesWar.Tests
         }
 
         /// <summary>An inactive prefab holding T with its serialized fields filled (for pools).</summary>
-        internal static GameObject Prefab<T>() where T : Component
+        public static GameObject Prefab<T>() where T : Component
         {
             var prefab = new GameObject(typeof(T).Name, typeof(RectTransform));
             Fill(prefab.AddComponent<T>());
@@ -67,7 +67,7 @@ namespace ZombiesWar.Tests
         }
 
         /// <summary>Gives every empty serialized field of a component an object of its type.</summary>
-        internal static Component Fill(Component component, int depth = 0)
+        public static Component Fill(Component component, int depth = 0)
         {
             for (var type = component.GetType(); type != typeof(MonoBehaviour) && type != null; type = type.BaseType)
             {
@@ -93,9 +93,9 @@ namespace ZombiesWar.Tests
             return component;
         }
 
-        internal static void Set(object target, string name, object value) => Field(target, name).SetValue(target, value);
+        public static void Set(object target, string name, object value) => Field(target, name).SetValue(target, value);
 
-        internal static T Get<T>(object target, string name) => (T)Field(target, name).GetValue(target);
+        public static T Get<T>(object target, string name) => (T)Field(target, name).GetValue(target);
 
         private static FieldInfo Field(object target, string name)
         {
@@ -109,12 +109,12 @@ namespace ZombiesWar.Tests
             throw new MissingFieldException(target.GetType().Name, name);
         }
 
-        internal static void Click(object menu, string button) => Get<Button>(menu, button).onClick.Invoke();
+        public static void Click(object menu, string button) => Get<Button>(menu, button).onClick.Invoke();
 
-        internal static string Text(object menu, string label) => Get<TextMeshProUGUI>(menu, label).text;
+        public static string Text(object menu, string label) => Get<TextMeshProUGUI>(menu, label).text;
 
         /// <summary>Steps frames of 1/32 s (exact in float, so Time.time sums exactly) for seconds.</summary>
-        internal static void Step(float seconds)
+        public static void Step(float seconds)
         {
             for (int frame = (int)Math.Round(seconds * 32); frame > 0; frame--)
                 EngineLoop.Step(1f / 32);
