@@ -21,7 +21,7 @@ using Zaltanix.ZombiesWar.Model.Factions;
 using Zaltanix.ZombiesWar.Ui.Widgets;
 using Zenject;
 using ZombiesWar.Controllers.Characters;
-using static ZombiesWar.Tests.UnitPrefabs;
+using static ZombiesWar.Example.UnitPrefabs;
 
 namespace ZombiesWar.Tests;
 

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using ExitGames.Client.Photon;
 using Newtonsoft.Json;
 using TMPro;
 using UnityEngine;
@@ -141,19 +142,33 @@ namespace ZombiesWar.Tests
         }
 
         [Fact]
-        public void MatchmakingWidensItsEloWindowUntilItsIterationsAreUsed()
+        public void MatchmakingListsItsEloAndWidensItsSearchUntilItsIterationsAreUsed()
         {
             using (var scene = new BattleScene())
             {
-                EngineLoop.Step(BattleScene.Frame);
+                // Elo 1000 and streak 2 at 10 a streak: the search centre is 1020, the window 920..1120.
+                scene.Container.ResolveId<ZombiesWarUserModel>("localplayer").streak = 2;
                 var machine = scene.Machine;
-                scene.Data.IsOnline = false;
+                scene.Data.IsOnline = true;
                 machine.Init();
-                machine.CreateRoom();
-                Assert.True(PhotonNetwork.inRoom);
+                PhotonNetwork.ConnectUsingSettings(machine.GetProtocolVersion());
+                PhotonCloud.OpenRoom("rival", new TypedLobby("zwar", LobbyType.SqlLobby), new Hashtable { { "C0", 1120 } }, 2);
+                machine.JoinRandomRoom();
+                Assert.False(PhotonNetwork.inRoom);
+                Assert.False(machine.MaxSearchIterationsReached);
+                machine.JoinRandomRoom();
+                Assert.Equal("rival", PhotonNetwork.room.Name);
 
-                // net_elo_iterations is 5.
-                for (int i = 0; i < 5; i++)
+                PhotonNetwork.Disconnect();
+                PhotonNetwork.ConnectUsingSettings(machine.GetProtocolVersion());
+                machine.CreateRoom();
+                Assert.Equal(1020, PhotonNetwork.room.CustomProperties["C0"]);
+                Assert.Equal(new[] { "C0" }, PhotonNetwork.room.PropertiesListedInLobby);
+                Assert.Equal(LobbyType.SqlLobby, PhotonNetwork.lobby.Type);
+                Assert.Contains(PhotonNetwork.GetRoomList(), room => room.Name == PhotonNetwork.room.Name);
+
+                // net_elo_iterations is 5: four are left.
+                for (int i = 0; i < 4; i++)
                 {
                     Assert.False(machine.MaxSearchIterationsReached);
                 }
@@ -306,7 +321,7 @@ namespace ZombiesWar.Tests
                 Assert.Equal(0.5f, scene.Hand[1].CanvasGroup.alpha);
 
                 var zombie = battle.Characters.First(u => u.Model.TemplateId == "ZOMBIE" && !u.Model.IsDead);
-                var bubble = GameObject.Find("Bubble") ?? MenuPrefabs.Get<Component>(menu, "_messageWidget").gameObject;
+                var bubble = MenuPrefabs.Get<Component>(menu, "_messageWidget").gameObject;
                 start = Time.time;
                 scene.Act(new CharacterTalk { CharacterGUID = zombie.Model.Id, MessageKey = "HELLO", Sheet = LocalizationSystem.ECategory.UI, Duration = 1f, WaitForHide = false, Offset = Vector2.zero });
                 Assert.True(Time.time - start < 0.11f);

@@ -6,8 +6,6 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using Zaltanix.Core.Analytics;
-using Zaltanix.Core.Game.Base.Warehouses;
-using Zaltanix.Core.Game.Server.Engine;
 using Zaltanix.Core.Game.Utils.Pools;
 using Zaltanix.Messaging;
 using Zaltanix.ZombiesWar;
@@ -26,8 +24,6 @@ using Zaltanix.ZombiesWar.Ui;
 using Zaltanix.ZombiesWar.Ui.Menus;
 using Zaltanix.ZombiesWar.Ui.Widgets;
 using Zaltanix.ZombiesWar.Ui.Widgets.Cards;
-using zaltanix.chests;
-using zaltanix.resources;
 using Zaltanix.Core.Game.AssetsProviders;
 using Zaltanix.Core.Game.Utils;
 using Zaltanix.ZombiesWar.Controllers.User;
@@ -42,11 +38,10 @@ using zaltanix.kernel;
 using Zaltanix.ZombiesWar.Utils.Localization;
 using Zenject;
 using ZombiesWar.Ui.Widgets;
-using static ZombiesWar.Tests.UnitPrefabs;
+using static ZombiesWar.Example.UnitPrefabs;
 using PlayerSettings = Zaltanix.ZombiesWar.Settings.Battle.SceneSettings.PlayerSettings;
-using ZombiesWar.Example;
 
-namespace ZombiesWar.Tests
+namespace ZombiesWar.Example
 {
     /// <summary>
     /// A bot battle as the battle scene and its prefabs hold it, built in code: BattleController
@@ -84,7 +79,6 @@ namespace ZombiesWar.Tests
 
             Menus = MenuPrefabs.BuildMenus(Container, typeof(EndBattleMenu), typeof(ArenaMenu), typeof(StartBattleMenu), typeof(LoadingPVE));
             var endMenu = MenuPrefabs.Menu<EndBattleMenu>(Menus);
-            MenuPrefabs.Get<Button>(endMenu, "_exitButton").gameObject.AddComponent<CanvasGroup>();
             Set(endMenu, "_splashImages", new Image[0]);
             var searching = MenuPrefabs.Get<CanvasGroup>(MenuPrefabs.Menu<ArenaMenu>(Menus), "searchingRivalsLabel").gameObject;
             searching.AddComponent<TextMeshProUGUI>();
