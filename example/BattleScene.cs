@@ -142,10 +142,11 @@ namespace ZombiesWar.Example
         }
 
         /// <summary>
-        /// Steps the started battle until it asks its FSM to finish (at most maxSeconds), then
-        /// runs the FSM's FinishBattle step: the end call and the end menu. False if it never ended.
+        /// Steps the started battle until it asks its FSM to finish (at most maxSeconds), running
+        /// afterEachFrame between frames, then runs the FSM's FinishBattle step: the end call and
+        /// the end menu. False if it never ended.
         /// </summary>
-        public bool PlayToEnd(float maxSeconds)
+        public bool PlayToEnd(float maxSeconds, Action afterEachFrame = null)
         {
             for (var elapsed = 0f; !Fsm.ReceivedEvents.Contains("ZOMBIEWAR / FINISH_BATTLE"); elapsed += Frame)
             {
@@ -154,6 +155,7 @@ namespace ZombiesWar.Example
                     return false;
                 }
                 EngineLoop.Step(Frame);
+                afterEachFrame?.Invoke();
             }
             Act(new FinishBattle());
             return true;
