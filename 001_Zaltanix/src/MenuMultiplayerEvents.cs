@@ -8,7 +8,6 @@ using Zenject;
 using Zaltanix.ZombieWar.Gameplay;
 using TMPro;
 using zaltanix.corebase.user;
-using DG.Tweening;
 using zaltanix.corebase;
 using zaltanix.kernel;
 

@@ -7,7 +7,6 @@ using zaltanix.coreserver.calls.gachas;
 using zaltanix.corebase;
 using zaltanix.corebase.user;
 using Zenject;
-using UnityEngine;
 
 namespace Zaltanix.ZombieWar.Gameplay {
     /// <summary>

@@ -1,5 +1,4 @@
 using System;
-using DG.Tweening;
 using Zaltanix.ZombiesWar.Utils.Behaviours;
 using Zaltanix.ZombiesWar.Model;
 using Zaltanix.ZombiesWar.Model.Battle;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using zaltanix.corebase;
 using Newtonsoft.Json;
 using UniRx;
 

@@ -1,4 +1,3 @@
-using zaltanix.corebase;
 using zaltanix.coreserver.calls.gachas;
 using UnityEngine;
 

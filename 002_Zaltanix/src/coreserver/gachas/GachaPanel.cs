@@ -7,7 +7,6 @@ using Zenject;
 using zaltanix.ui;
 using UnityEngine.UI;
 using UnityEngine.Events;
-using UnityEngine.EventSystems;
 
 namespace zaltanix.coreserver.gachas
 {

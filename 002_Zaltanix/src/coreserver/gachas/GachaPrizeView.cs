@@ -1,7 +1,5 @@
-using zaltanix.corebase;
 using zaltanix.coreserver.calls.gachas;
 using UnityEngine;
-using Zaltanix.Core.Game.Utils;
 
 namespace zaltanix.coreserver.gachas
 {

@@ -1,5 +1,4 @@
 using zaltanix.corebase;
-using Zaltanix.ZombiesWar.Ai;
 using Zaltanix.ZombiesWar.Gameplay;
 using Zaltanix.ZombiesWar.User;
 using Zaltanix.ZombiesWar.Model.Factions;

@@ -1,6 +1,5 @@
 using Zaltanix.ZombiesWar.Characters;
 using Zaltanix.ZombiesWar.Gameplay;
-using Zaltanix.ZombiesWar.Gameplay.Areas;
 using Zaltanix.ZombiesWar.Model.Battle;
 using Zaltanix.ZombiesWar.Ui.Widgets;
 using UnityEngine;

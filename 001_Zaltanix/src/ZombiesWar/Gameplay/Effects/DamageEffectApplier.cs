@@ -1,4 +1,3 @@
-using DG.Tweening;
 using Zaltanix.ZombiesWar.Model;
 using Zaltanix.ZombiesWar.Model.Battle;
 using Zaltanix.ZombiesWar.Model.Factions;

@@ -5,7 +5,6 @@ using Zaltanix.Core.Game.Audio;
 using Zaltanix.Core.Game;
 using Zaltanix.ZombiesWar.Gameplay.Characters;
 using Zaltanix.ZombiesWar.Utils;
-using Zaltanix.ZombiesWar.Utils.Behaviours;
 using DG.Tweening;
 
 using UnityEngine;

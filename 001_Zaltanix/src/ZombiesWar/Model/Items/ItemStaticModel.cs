@@ -1,4 +1,3 @@
-using zaltanix.corebase;
 using Zaltanix.ZombiesWar.Characters;
 using Newtonsoft.Json;
 

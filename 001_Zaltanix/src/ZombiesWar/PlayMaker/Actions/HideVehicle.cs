@@ -1,5 +1,4 @@
 using HutongGames.PlayMaker;
-using UnityEngine;
 
 namespace Zaltanix.ZombiesWar.PlayMaker.Actions
 {

@@ -1,6 +1,5 @@
 using System;
 using Zaltanix.ZombiesWar.Controllers.Battle;
-using Zaltanix.ZombiesWar.Model.Factions;
 using HutongGames.PlayMaker;
 using UnityEngine;
 

@@ -1,4 +1,3 @@
-using UnityEngine;
 
 
 namespace Zaltanix.Core.Game.Funnel
