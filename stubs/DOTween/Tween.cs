@@ -19,7 +19,6 @@ namespace DG.Tweening
         internal object Target;
         internal Sequence Parent;
         internal bool Active = true;
-        internal bool Playing = true;
         internal bool Started;
         internal bool Completed;
         internal float Elapsed;
@@ -79,7 +78,6 @@ namespace DG.Tweening
         internal void Kill()
         {
             Active = false;
-            Playing = false;
             TweenManager.Remove(this);
         }
 

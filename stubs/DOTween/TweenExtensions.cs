@@ -70,25 +70,8 @@ namespace DG.Tweening
         public static Sequence InsertCallback(this Sequence sequence, float atPosition, TweenCallback callback) =>
             sequence?.Add(atPosition, null, callback);
 
-        public static T Play<T>(this T tween) where T : Tween
-        {
-            if (tween != null && tween.Active)
-            {
-                tween.Playing = true;
-            }
-
-            return tween;
-        }
-
-        public static T Pause<T>(this T tween) where T : Tween
-        {
-            if (tween != null)
-            {
-                tween.Playing = false;
-            }
-
-            return tween;
-        }
+        /// <summary>Tweens play from the moment they are made (DOTween's autoplay), so this only returns it.</summary>
+        public static T Play<T>(this T tween) where T : Tween => tween;
 
         /// <summary>complete: first jump to the end (firing its callbacks).</summary>
         public static void Kill(this Tween tween, bool complete = false)
@@ -107,10 +90,6 @@ namespace DG.Tweening
         }
 
         public static void Complete(this Tween tween) => tween?.Complete();
-
-        public static bool IsActive(this Tween tween) => tween != null && tween.Active;
-
-        public static bool IsPlaying(this Tween tween) => tween != null && tween.Active && tween.Playing;
 
         /// <summary>False for a killed tween (a completed one is killed at once), as in DOTween.</summary>
         public static bool IsComplete(this Tween tween) => tween != null && tween.Active && tween.Completed;

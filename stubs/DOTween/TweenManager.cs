@@ -35,7 +35,7 @@ namespace DG.Tweening
         {
             foreach (var tween in Tweens.ToArray())
             {
-                if (!tween.Active || !tween.Playing || tween.Parent != null)
+                if (!tween.Active || tween.Parent != null)
                 {
                     continue;
                 }

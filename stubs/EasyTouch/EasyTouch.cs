@@ -1,7 +1,7 @@
 // Stand-in for EasyTouch's HedgehogTeam.EasyTouch.EasyTouch (package not available here).
 namespace HedgehogTeam.EasyTouch
 {
-    /// <summary>Touch gesture events. There is no touch input here: RaiseSwipeStart stands in for it.</summary>
+    /// <summary>Touch gesture events; there is no touch input here, so no gesture is raised.</summary>
     public class EasyTouch
     {
         public delegate void SwipeStartHandler(Gesture gesture);
@@ -10,9 +10,7 @@ namespace HedgehogTeam.EasyTouch
         {
             None,
             Left,
-            Right,
-            Up,
-            Down
+            Right
         }
 
         public static event SwipeStartHandler On_SwipeStart;
@@ -21,12 +19,6 @@ namespace HedgehogTeam.EasyTouch
         public static void SetUICompatibily(bool value)
         {
             _uiCompatibility = value;
-        }
-
-        /// <summary>A swipe starting on the screen, as the touch input would report it.</summary>
-        public static void RaiseSwipeStart(Gesture gesture)
-        {
-            On_SwipeStart?.Invoke(gesture);
         }
 
         private static bool _uiCompatibility = true;

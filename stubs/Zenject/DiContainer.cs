@@ -45,10 +45,6 @@ namespace Zenject
         public ConcreteIdBinder BindAllInterfacesAndSelf<T>() =>
             Bind(new[] { typeof(T) }.Concat(typeof(T).GetInterfaces()).ToArray());
 
-        public ConcreteIdBinder BindInterfacesAndSelfTo<T>() => BindAllInterfacesAndSelf<T>().To<T>();
-
-        public ConcreteIdBinder BindInterfacesTo<T>() => Bind(typeof(T).GetInterfaces()).To<T>();
-
         /// <summary>Binds one TFactory; its Create makes TValue, or the type given to To.</summary>
         public FactoryBinder<TValue> BindFactory<TValue, TFactory>() where TFactory : Factory<TValue>
         {
@@ -71,14 +67,7 @@ namespace Zenject
         #region Resolve
         public T Resolve<T>() => (T)Resolve(typeof(T), null, false);
 
-        public object Resolve(Type type) => Resolve(type, null, false);
-
         public T ResolveId<T>(object id) => (T)Resolve(typeof(T), id, false);
-
-        /// <summary>Like Resolve, but null instead of an error when nothing is bound.</summary>
-        public T TryResolve<T>() where T : class => (T)Resolve(typeof(T), null, true);
-
-        public T TryResolveId<T>(object id) where T : class => (T)Resolve(typeof(T), id, true);
 
         private object Resolve(Type type, object id, bool optional)
         {
@@ -140,13 +129,6 @@ namespace Zenject
             onCreated?.Invoke(created);
             Inject(created);
             return created;
-        }
-
-        public T InstantiateComponent<T>(GameObject gameObject) where T : Component
-        {
-            var component = gameObject.AddComponent<T>();
-            Inject(component);
-            return component;
         }
 
         /// <summary>
