@@ -2,7 +2,6 @@ namespace Zaltanix.ExtensionMethods
 {
     public static class IntExtensions
     {
-        /// <summary>Thousands separated by dots: 1234567 gives "1.234.567".</summary>
         public static string ToDotSeparated(this int value)
         {
             return Core.Game.Utils.ExtensionMethods.IntExtensions.ToDotSeparated(value);

@@ -7,7 +7,6 @@ namespace zaltanix.corebase {
     /// up to end_date.
     /// </summary>
     public class GachaSpinStaticModel {
-        [JsonProperty] public readonly string id;
         [JsonProperty] public readonly bool active;
         [JsonProperty] public readonly DateTime start_date;
         [JsonProperty] public readonly DateTime end_date;

@@ -1,8 +1,6 @@
 namespace zaltanix.taskmanager
 {
-    /// <summary>
-    /// A unit of work run by the task manager: Start runs the task's DoStart.
-    /// </summary>
+    /// <summary>A unit of work run by the task manager.</summary>
     public abstract class Task
     {
         public void Start()

@@ -53,9 +53,6 @@ namespace zaltanix.corebase.user {
             return amount;
         }
 
-        /// <summary>
-        /// Fills this user from the player's user JSON.
-        /// </summary>
         public void Load(string json) {
             JsonConvert.PopulateObject(json, this);
         }

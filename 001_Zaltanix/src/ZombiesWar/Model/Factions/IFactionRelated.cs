@@ -2,6 +2,5 @@ namespace Zaltanix.ZombiesWar.Model.Factions
 {
     public interface IFactionRelated
     {
-        IFaction Faction { get; set; }
     }
 }

@@ -3,7 +3,6 @@ namespace ZombiesWar.Systems.Tutorial
     /// <summary>The tutorials, in the order a new player meets them.</summary>
     public enum ETutorial
     {
-        FirstGameplay,
         OpenFirstChest,
         SecondGameplay,
         OpenSecondChest,

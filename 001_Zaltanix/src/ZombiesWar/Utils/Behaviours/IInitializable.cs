@@ -3,6 +3,5 @@ namespace Zaltanix.ZombiesWar.Utils.Behaviours
     public interface IInitializable
     {
         bool IsInitialized { get; }
-        void Initialize();
     }
 }

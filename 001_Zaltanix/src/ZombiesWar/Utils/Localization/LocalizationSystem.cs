@@ -14,8 +14,7 @@ namespace Zaltanix.ZombiesWar.Utils.Localization
         {
             UI,
             SinglePlayer,
-            Characters,
-            Tutorial
+            Characters
         }
 
         private static Dictionary<ECategory, Dictionary<string, string>> _table;

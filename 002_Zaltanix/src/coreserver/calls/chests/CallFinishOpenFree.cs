@@ -1,25 +1,12 @@
-using zaltanix.coreserver.calls.gachas;
 using Zenject;
 
 namespace zaltanix.coreserver.calls.chests {
     /// <summary>
-    /// Collects a free chest whose opening time has run out; the answer holds its prizes.
+    /// Collects a free chest whose opening time has run out.
     /// </summary>
-    public class CallFinishOpenFree : CallBase {
-        public GachaPrizesModel[] prizes;
-
+    public class CallFinishOpenFree : ChestPrizesCall {
         [Inject]
-        public CallFinishOpenFree(CoreServerSettings settings) {
-            command = "/Chests/FinishOpenFree";
-            AddParameter("session", settings.session);
-        }
-
-        public string Id {
-            set { AddParameter("id", value); }
-        }
-
-        public int Time {
-            set { AddParameter("time", value); }
+        public CallFinishOpenFree(CoreServerSettings settings) : base(settings, "/Chests/FinishOpenFree") {
         }
     }
 }

@@ -1,25 +1,12 @@
-using zaltanix.coreserver.calls.gachas;
 using Zenject;
 
 namespace zaltanix.coreserver.calls.chests {
     /// <summary>
-    /// Opens a chest not yet opening, paying premium for its whole open time; the answer holds its prizes.
+    /// Opens a chest not yet opening, paying premium for its whole open time.
     /// </summary>
-    public class CallOpenInstantly : CallBase {
-        public GachaPrizesModel[] prizes;
-
+    public class CallOpenInstantly : ChestPrizesCall {
         [Inject]
-        public CallOpenInstantly(CoreServerSettings settings) {
-            command = "/Chests/OpenInstantly";
-            AddParameter("session", settings.session);
-        }
-
-        public string Id {
-            set { AddParameter("id", value); }
-        }
-
-        public int Time {
-            set { AddParameter("time", value); }
+        public CallOpenInstantly(CoreServerSettings settings) : base(settings, "/Chests/OpenInstantly") {
         }
     }
 }

@@ -1,25 +1,12 @@
-using zaltanix.coreserver.calls.gachas;
 using Zenject;
 
 namespace zaltanix.coreserver.calls.chests {
     /// <summary>
-    /// Ends an opening early for a watched video; the answer holds its prizes.
+    /// Ends an opening early for a watched video.
     /// </summary>
-    public class CallOpenWithVideo : CallBase {
-        public GachaPrizesModel[] prizes;
-
+    public class CallOpenWithVideo : ChestPrizesCall {
         [Inject]
-        public CallOpenWithVideo(CoreServerSettings settings) {
-            command = "/Chests/OpenWithVideo";
-            AddParameter("session", settings.session);
-        }
-
-        public string Id {
-            set { AddParameter("id", value); }
-        }
-
-        public int Time {
-            set { AddParameter("time", value); }
+        public CallOpenWithVideo(CoreServerSettings settings) : base(settings, "/Chests/OpenWithVideo") {
         }
     }
 }

@@ -12,6 +12,5 @@ namespace Zaltanix.Core.Game.Base.Warehouses
         void Register(string id, T item);
         void Unregister(string id);
         void ResolvePending();
-        void Clear();
     }
 }

@@ -16,9 +16,6 @@ namespace Zaltanix.Core.Game.Utils.ExtensionMethods
             return time.Seconds + "s";
         }
 
-        /// <summary>
-        /// Same, for a number of seconds.
-        /// </summary>
         public static string ToShortReadableTime(this int seconds)
         {
             return TimeSpan.FromSeconds(seconds).ToShortReadableTime();

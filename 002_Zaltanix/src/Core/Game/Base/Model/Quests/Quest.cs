@@ -6,12 +6,10 @@ namespace Zaltanix.Core.Game.Base.Model.Quests
     public class Quest
     {
         private readonly QuestStaticModel _template;
-        private readonly QuestDynamicModel _data;
 
         public Quest(QuestStaticModel template, QuestDynamicModel data)
         {
             _template = template;
-            _data = data;
         }
 
         public string Id => _template.id;
