@@ -30,7 +30,7 @@ namespace DG.Tweening
         public static Tweener DOFillAmount(this Image target, float endValue, float duration) =>
             FloatTween(target, duration, () => target.fillAmount, v => target.fillAmount = v, endValue);
 
-        public static Tweener DOMoveX(this Transform target, float endValue, float duration, bool snapping = false) =>
+        public static Tweener DOMoveX(this Transform target, float endValue, float duration) =>
             FloatTween(target, duration, () => target.position.x, v =>
             {
                 var p = target.position;
@@ -38,14 +38,14 @@ namespace DG.Tweening
                 target.position = p;
             }, endValue);
 
-        public static Tweener DOMove(this Transform target, Vector3 endValue, float duration, bool snapping = false) =>
+        public static Tweener DOMove(this Transform target, Vector3 endValue, float duration) =>
             new Tweener(target, duration, () =>
             {
                 var s = target.position;
                 return e => target.position = s + (endValue - s) * e;
             });
 
-        public static Tweener DOLocalMove(this Transform target, Vector3 endValue, float duration, bool snapping = false) =>
+        public static Tweener DOLocalMove(this Transform target, Vector3 endValue, float duration) =>
             new Tweener(target, duration, () =>
             {
                 var s = target.localPosition;
@@ -62,7 +62,7 @@ namespace DG.Tweening
         public static Tweener DOScale(this Transform target, float endValue, float duration) =>
             target.DOScale(new Vector3(endValue, endValue, endValue), duration);
 
-        public static Tweener DOAnchorPosX(this RectTransform target, float endValue, float duration, bool snapping = false) =>
+        public static Tweener DOAnchorPosX(this RectTransform target, float endValue, float duration) =>
             FloatTween(target, duration, () => target.anchoredPosition.x, v =>
             {
                 var p = target.anchoredPosition;
@@ -70,7 +70,7 @@ namespace DG.Tweening
                 target.anchoredPosition = p;
             }, endValue);
 
-        public static Tweener DOAnchorPosY(this RectTransform target, float endValue, float duration, bool snapping = false) =>
+        public static Tweener DOAnchorPosY(this RectTransform target, float endValue, float duration) =>
             FloatTween(target, duration, () => target.anchoredPosition.y, v =>
             {
                 var p = target.anchoredPosition;
@@ -80,7 +80,7 @@ namespace DG.Tweening
 
         /// <summary>Moves to endValue while hopping numJumps times jumpPower high.</summary>
         public static Tweener DOJumpAnchorPos(this RectTransform target, Vector2 endValue, float jumpPower, int numJumps,
-            float duration, bool snapping = false) =>
+            float duration) =>
             new Tweener(target, duration, () =>
             {
                 var s = target.anchoredPosition;
@@ -93,7 +93,7 @@ namespace DG.Tweening
 
         /// <summary>Shakes the camera around its position and puts it back at the end.</summary>
         public static Tweener DOShakePosition(this Camera target, float duration, float strength = 3, int vibrato = 10,
-            float randomness = 90, bool fadeOut = true) =>
+            bool fadeOut = true) =>
             new Tweener(target, duration, () =>
             {
                 var s = target.transform.localPosition;

@@ -8,7 +8,6 @@ namespace HedgehogTeam.EasyTouch
 
         public enum SwipeDirection
         {
-            None,
             Left,
             Right
         }
@@ -18,9 +17,6 @@ namespace HedgehogTeam.EasyTouch
         /// <summary>When true, touches over UI elements are not reported as gestures.</summary>
         public static void SetUICompatibily(bool value)
         {
-            _uiCompatibility = value;
         }
-
-        private static bool _uiCompatibility = true;
     }
 }

@@ -6,11 +6,6 @@ namespace HutongGames.PlayMaker
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class ActionCategoryAttribute : Attribute
     {
-        public ActionCategoryAttribute(string category)
-        {
-            Category = category;
-        }
-
-        public string Category { get; }
+        public ActionCategoryAttribute(string category) { }
     }
 }

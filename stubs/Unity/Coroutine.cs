@@ -26,7 +26,6 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal readonly MonoBehaviour Owner;
-        internal readonly IEnumerator Root;
         internal readonly string MethodName;
         private readonly Stack<IEnumerator> _stack = new Stack<IEnumerator>();
         internal bool Done;
@@ -38,7 +37,6 @@ namespace UnityEngine
         internal Coroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
         {
             Owner = owner;
-            Root = routine;
             MethodName = methodName;
             _stack.Push(routine);
         }

@@ -10,8 +10,6 @@ namespace UnityEngine
         internal readonly List<Component> Components = new List<Component>();
         private bool _activeSelf = true;
 
-        public GameObject() : this("New Game Object") { }
-
         public GameObject(string name, params Type[] components)
         {
             this.name = name;
@@ -89,14 +87,14 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) =>
             Subtree().Where(g => includeInactive || g.activeInHierarchy).SelectMany(g => g.GetComponents<T>()).ToArray();
 
-        public T GetComponentInParent<T>() => GetComponentsInParent<T>(false).FirstOrDefault();
+        public T GetComponentInParent<T>() => GetComponentsInParent<T>().FirstOrDefault();
 
-        private T[] GetComponentsInParent<T>(bool includeInactive)
+        private T[] GetComponentsInParent<T>()
         {
             var found = new List<T>();
             for (var t = transform; t != null; t = t.parent)
             {
-                if (includeInactive || t.gameObject.activeInHierarchy) found.AddRange(t.gameObject.GetComponents<T>());
+                if (t.gameObject.activeInHierarchy) found.AddRange(t.gameObject.GetComponents<T>());
             }
             return found.ToArray();
         }

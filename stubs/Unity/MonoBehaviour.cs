@@ -48,8 +48,6 @@ namespace UnityEngine
         }
 
         public void StopCoroutine(string methodName) => EngineLoop.StopCoroutines(c => c.Owner == this && c.MethodName == methodName);
-        public void StopCoroutine(IEnumerator routine) => EngineLoop.StopCoroutines(c => c.Owner == this && c.Root == routine);
-        public void StopCoroutine(Coroutine routine) => EngineLoop.StopCoroutines(c => c == routine);
         public void StopAllCoroutines() => EngineLoop.StopCoroutines(c => c.Owner == this);
     }
 }

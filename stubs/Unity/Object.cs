@@ -17,7 +17,6 @@ namespace UnityEngine
         }
 
         public static bool operator !=(Object a, Object b) => !(a == b);
-        public static implicit operator bool(Object o) => o != null;
         public override bool Equals(object other) => other is Object o ? this == o : other is null && Destroyed;
         public override int GetHashCode() => base.GetHashCode();
         public override string ToString() => $"{name} ({GetType().Name})";
@@ -26,11 +25,6 @@ namespace UnityEngine
         public static void Destroy(Object obj)
         {
             if (obj != null) EngineLoop.ScheduleDestroy(obj);
-        }
-
-        public static void DestroyImmediate(Object obj)
-        {
-            if (obj != null) EngineLoop.DestroyNow(obj);
         }
 
         public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Clone(original, null);

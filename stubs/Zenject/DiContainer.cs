@@ -20,7 +20,6 @@ namespace Zenject
 
         private readonly List<Binding> _bindings = new List<Binding>();
         private readonly Dictionary<Type, object> _singletons = new Dictionary<Type, object>();
-        private readonly HashSet<object> _initialized = new HashSet<object>(ReferenceEqualityComparer.Instance);
 
         public DiContainer()
         {
@@ -212,21 +211,6 @@ namespace Zenject
             return value != null || !inject.Optional;
         }
         #endregion
-
-        /// <summary>
-        /// Calls Initialize on everything bound to the Zenject.IInitializable contract, in binding
-        /// order, once per instance (what a scene context does after installing).
-        /// </summary>
-        public void InitializeAll()
-        {
-            foreach (var binding in _bindings.Where(b => b.Contract == typeof(IInitializable)).ToList())
-            {
-                if (binding.Provider.Get(this) is IInitializable initializable && _initialized.Add(initializable))
-                {
-                    initializable.Initialize();
-                }
-            }
-        }
 
         internal sealed class Binding
         {

@@ -1,7 +1,7 @@
 // Stand-in for Zenject's Zenject.IInitializable (package not available here).
 namespace Zenject
 {
-    /// <summary>Bound as a contract, its Initialize runs from DiContainer.InitializeAll.</summary>
+    /// <summary>Scene objects implement it; with no scene context here, whoever builds the scene calls Initialize.</summary>
     public interface IInitializable
     {
         void Initialize();

@@ -25,7 +25,6 @@ namespace UnityEngine.Events
         [NonSerialized] private UnityAction<T0> _listeners;
 
         public void AddListener(UnityAction<T0> call) => _listeners += call;
-        public void RemoveListener(UnityAction<T0> call) => _listeners -= call;
         public void RemoveAllListeners() => _listeners = null;
         public void Invoke(T0 arg0) => _listeners?.Invoke(arg0);
     }
