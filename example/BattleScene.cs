@@ -6,7 +6,6 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using Zaltanix.Core.Analytics;
-using Zaltanix.Core.Game.Utils.Pools;
 using Zaltanix.Messaging;
 using Zaltanix.ZombiesWar;
 using Zaltanix.ZombiesWar.Controllers;
@@ -24,7 +23,6 @@ using Zaltanix.ZombiesWar.Ui;
 using Zaltanix.ZombiesWar.Ui.Menus;
 using Zaltanix.ZombiesWar.Ui.Widgets;
 using Zaltanix.ZombiesWar.Ui.Widgets.Cards;
-using Zaltanix.Core.Game.AssetsProviders;
 using Zaltanix.Core.Game.Utils;
 using Zaltanix.ZombiesWar.Controllers.User;
 using Zaltanix.ZombiesWar.Systems;
@@ -72,7 +70,7 @@ namespace ZombiesWar.Example
         public BattleScene()
         {
             EngineLoop.Reset();
-            Install();
+            ServerPlayer = Install(Container, Server);
             Data = Container.Resolve<BattleData>();
             Bus = Container.Resolve<IMessageBus>();
             Analytics = (AnalyticsRecorder)Container.Resolve<IAnalyticsProvider>();
@@ -188,16 +186,18 @@ namespace ZombiesWar.Example
         public CharacterGameplayController Unit(int guid) => Battle.Characters.FindCharacterController(guid);
 
         /// <summary>
-        /// Runs the game's installer against the server stand-in, with a new player of its own.
+        /// Runs the game's installer into the container against the server stand-in, with a new
+        /// player of its own.
         /// </summary>
-        private void Install()
+        public static Player Install(DiContainer container, GameServerHost server)
         {
-            ServerPlayer = Server.AddPlayer();
+            var player = server.AddPlayer();
             var installer = new GameObject("Installer").AddComponent<ZombiesWarInstaller>();
-            Set(installer, "_serverUrl", Server.Url);
-            Set(installer, "_session", ServerPlayer.Session);
-            Container.Inject(installer);
+            Set(installer, "_serverUrl", server.Url);
+            Set(installer, "_session", player.Session);
+            container.Inject(installer);
             installer.InstallBindings();
+            return player;
         }
 
         #region Scene

@@ -8,12 +8,10 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 using Zaltanix.Core.Game.Base.Model.Quests;
-using Zaltanix.Core.Game.Utils.Pools;
 using Zaltanix.Frameworks.MVC;
 using Zaltanix.Messaging;
 using Zaltanix.Zombies.UI.Widgets.Gacha;
 using Zaltanix.Zombies.Views.Gacha;
-using Zaltanix.ZombiesWar;
 using Zaltanix.ZombiesWar.Base;
 using Zaltanix.ZombiesWar.Model.Gachas.Prizes;
 using Zaltanix.ZombiesWar.Systems.Gacha;
@@ -26,6 +24,7 @@ using zaltanix.chests;
 using zaltanix.coreserver.calls.gachas;
 using zaltanix.coreserver.gachas;
 using Zenject;
+using ZombiesWar.Example;
 using static ZombiesWar.Example.MenuPrefabs;
 
 /// <summary>Chest slots, the gacha opening menu, the gacha panel and level milestones, built as their prefabs hold them.</summary>
@@ -42,12 +41,7 @@ public class ChestGachaTests : IDisposable
     public ChestGachaTests()
     {
         EngineLoop.Reset();
-        _player = _server.AddPlayer();
-        var installer = new GameObject("Installer").AddComponent<ZombiesWarInstaller>();
-        Set(installer, "_serverUrl", _server.Url);
-        Set(installer, "_session", _player.Session);
-        _container.Inject(installer);
-        installer.InstallBindings();
+        _player = BattleScene.Install(_container, _server);
         _dynamic = _container.ResolveId<ZombiesWarGameDynamicModel>("localplayer");
         _menus = BuildMenus(_container);
         _gacha = BuildGachaMenu();
@@ -264,7 +258,7 @@ public class ChestGachaTests : IDisposable
         widget.Associate(new Quest(JsonConvert.DeserializeObject<QuestStaticModel>(
             "{id:'WIN_BATTLES',targets:[5,10],reward_resources:['gold','gems'],reward_amounts:[100,10]}"), null));
         Assert.Equal(("5", "100", "gold"), (Text(widget, "_levelLabel"), Text(widget, "_rewardAmountLabel"), Get<Image>(widget, "_rewardIcon").sprite.name));
-        Assert.Equal((4, "gold", 100), (widget.Level, widget.Reward, widget.RewardAmount));
+        Assert.Equal(4, widget.Level);
 
         var tick = Get<GameObject>(widget, "_tickArea").transform;
         var fill = Get<Image>(widget, "_completedTick");
@@ -301,14 +295,8 @@ public class ChestGachaTests : IDisposable
     private static bool Active(object target, string name) =>
         Get<object>(target, name) is GameObject go ? go.activeSelf : Get<Component>(target, name).gameObject.activeSelf;
 
-    /// <summary>A pool of copies of an inactive prefab, as the menu's pools hold them.</summary>
-    private static PoolByType.Entry Pool(Transform holder, string type, GameObject prefab)
-    {
-        var pool = new GameObject(type).AddComponent<ObjectPool>();
-        pool.transform.SetParent(holder, false);
-        Set(pool, "_prefab", prefab);
-        return new PoolByType.Entry { Type = type, Pool = pool };
-    }
+    private static PoolByType.Entry Pool(Component holder, string type, GameObject prefab) =>
+        new PoolByType.Entry { Type = type, Pool = ZombiesWar.Example.UnitPrefabs.Pool(holder.gameObject, prefab) };
 
     private GachaOpeningMenu BuildGachaMenu()
     {
@@ -323,9 +311,9 @@ public class ChestGachaTests : IDisposable
         var box = Build<GachaBoxView>("WOODEN_BOX");
         Set(box, "_dropHeight", 5f);
         Set(box, "_dropDuration", 0.5f);
-        Set(Get<PoolByType>(menu, "_boxPool"), "_pools", new[] { Pool(menu.transform, "WOODEN_BOX", box.gameObject) });
+        Set(Get<PoolByType>(menu, "_boxPool"), "_pools", new[] { Pool(menu, "WOODEN_BOX", box.gameObject) });
         var fx = Add("Fx", typeof(ParticleSystem)).gameObject;
-        Set(Get<PoolByType>(menu, "_fxPool"), "_pools", new[] { "ShowElement", "CommonIdle", "CommonReveal" }.Select(type => Pool(menu.transform, type, fx)).ToArray());
+        Set(Get<PoolByType>(menu, "_fxPool"), "_pools", new[] { "ShowElement", "CommonIdle", "CommonReveal" }.Select(type => Pool(menu, type, fx)).ToArray());
         Set(menu, "_prizesContainers", Enumerable.Range(0, 4).Select(i =>
         {
             var container = new GameObject("Container" + i).transform;

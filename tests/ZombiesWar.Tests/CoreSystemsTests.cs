@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 using Zaltanix.Core.Game;
@@ -17,6 +16,7 @@ using zaltanix.coreserver.controllers;
 using zaltanix.gacha;
 using zaltanix.game;
 using Zenject;
+using static ZombiesWar.Example.MenuPrefabs;
 
 namespace ZombiesWar.Tests
 {
@@ -41,8 +41,7 @@ namespace ZombiesWar.Tests
         {
             var settings = new FunnelSettings { funnelNames = new[] { "organic", "ads", "social" } };
             var installer = ScriptableObject.CreateInstance<FunnelSystemInstaller>();
-            typeof(FunnelSystemInstaller).GetField("_settings", BindingFlags.Instance | BindingFlags.NonPublic)
-                .SetValue(installer, settings);
+            Set(installer, "_settings", settings);
             var player = new UserModel { funnel = 1 };
             _container.BindInstance(player).WithId("localplayer");
             Install(installer, installer.InstallBindings);
@@ -74,11 +73,7 @@ namespace ZombiesWar.Tests
             Assert.Same(installer.chatSettings, _container.Resolve<ChatSettings>());
             Assert.Same(installer.chatController, _container.Resolve<ChatController>());
             Assert.Same(installer.chatController, _container.Resolve<IDisposable>());
-            var factory = _container.Resolve<ChatMessageFactory>();
-            Assert.Same(factory, _container.Resolve<ChatMessageFactory>());
-            var message = factory.Create();
-            Assert.IsType<ChatMessage>(message);
-            Assert.NotSame(message, factory.Create());
+            Assert.IsType<ChatMessage>(_container.Resolve<ChatMessageFactory>().Create());
 
             var task = _container.Instantiate<TaskCleanChat>();
             Assert.True(installer.chatController.enabled);

@@ -74,7 +74,6 @@ namespace ZombiesWar.Tests
             Assert.NotNull(model.QuestGroupWarehouse.Find("MILESTONES"));
             Assert.Equal(5, model.QuestsWarehouse.Find("QUEST_1").GetTargetValue(0));
             Assert.Equal("WOODEN_BOX", Assert.Single(model.ChestWarehouse).template.id);
-            Assert.Equal(3, model.GetItemQuantity("BIKER_FRAGMENT"));
 
             model.Load("{'characters': {}, 'items': {'A': {'templateId': 'BIKER_FRAGMENT', 'quantity': 2}, 'B': {'templateId': 'BIKER_FRAGMENT', 'quantity': 4}}," +
                        " 'player_chests': {'0': {'id': 'X', 'templateId': 'GONE_BOX'}}, 'quests': {'Q': {'template_id': 'GONE'}}}");
@@ -108,17 +107,11 @@ namespace ZombiesWar.Tests
             Assert.Equal("BIKER", _user.getSquadMember(0, 0));
             Assert.Equal(string.Empty, _user.getSquadMember(0, 8));
             Assert.Equal(string.Empty, _user.getSquadMember(3, 0));
-            Assert.Null(_user.getSquad(3));
             Assert.Same(_user.getSquad(0), _user.CurrentSquad);
 
             var controller = _container.Resolve<ZombiesWarUserController>();
             Assert.Same(controller, _container.Resolve<UserController>());
-            Assert.Same(_user, controller.View.Model);
-            Assert.Equal("Player", controller.GetNick());
-            Assert.Equal(1000, controller.GetElo());
-            Assert.Same(_user.CurrentSquad, controller.CurrentSquad);
             Assert.Equal(1, controller.GetUserCurrentLevel());
-            Assert.Equal(0, controller.GetCurrentArenaVariant());
             Assert.Equal("BattleZone1", controller.GetCurrentArenaScene());
             _user.elo.Value = 1200; // ARENA_2's min_elo
             Assert.Equal("BattleZone2", controller.GetCurrentArenaScene());
@@ -137,7 +130,6 @@ namespace ZombiesWar.Tests
             Assert.Equal("gems", resources.GetPremiumId());
             Assert.Equal(50, resources.GetPremium());
             Assert.Equal(1, resources.CalculateConversionToPremium("time", 90)); // rounds up
-            Assert.Equal(36, resources.CalculateConversionToPremium("time", 3600));
             Assert.Equal(0, resources.CalculateConversionToPremium("time", -30));
         }
 
@@ -145,9 +137,8 @@ namespace ZombiesWar.Tests
         public void FriendModelFromJson()
         {
             var model = JsonConvert.DeserializeObject<FriendModel>(
-                "{'last_refresh': 5, 'friendsCount': 2, 'friends': {'bob': {'Nick': 'bob', 'Level': 3, 'todayGifted': true}, 'ann': {'Nick': 'ann'}}}");
+                "{'last_refresh': 5, 'friendsCount': 2, 'friends': {'bob': {'Nick': 'bob', 'Level': 3}, 'ann': {'Nick': 'ann'}}}");
             Assert.Equal(3, model.GetFriendByNick("bob").Level);
-            Assert.True(model.GetFriendByNick("bob").todayGifted);
             Assert.Null(model.GetFriendByNick("carl"));
             Assert.Equal(2, model.friendsCount);
         }

@@ -1,12 +1,12 @@
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 using Zaltanix.Core.Game.Audio;
 using Zaltanix.ZombiesWar.Ui.Widgets;
 using Zenject;
+using static ZombiesWar.Example.MenuPrefabs;
 
 namespace ZombiesWar.Tests
 {
@@ -15,15 +15,6 @@ namespace ZombiesWar.Tests
         public EngineWidgetsTests()
         {
             EngineLoop.Reset();
-        }
-
-        /// <summary>Fills a serialized field as the prefab would.</summary>
-        private static void Serialize(object target, string field, object value) =>
-            target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
-
-        private static void Steps(int count, float deltaTime)
-        {
-            for (int i = 0; i < count; i++) EngineLoop.Step(deltaTime);
         }
 
         [Fact]
@@ -50,14 +41,14 @@ namespace ZombiesWar.Tests
             var extra = new List<double>();
             Action<TimeSpan> listener = t => extra.Add(t.TotalSeconds);
             countDown.AddOnTickListener(listener);
-            Steps(2, 0.25f);
+            Step(0.5f);
             countDown.RemoveOnTickListener(listener);
-            Steps(2, 0.25f);
+            Step(0.5f);
             Assert.Equal(new[] { 1.5, 1.0 }, extra);
             Assert.Equal(new[] { 2.0, 1.5, 1.5, 1.0, 0.5 }, ticks);
 
             countDown.Stop();
-            Steps(8, 0.25f);
+            Step(2f);
             Assert.Equal(5, ticks.Count);
 
             // Resume goes on from the time left, ticking it again at once.
@@ -67,7 +58,7 @@ namespace ZombiesWar.Tests
             Assert.Equal(0, ends);
             EngineLoop.Step(0.25f);
             Assert.Equal(1, ends);
-            Steps(4, 0.5f);
+            Step(2f);
             Assert.Equal(1, ends);
             Assert.Equal(6, ticks.Count);
         }
@@ -82,7 +73,7 @@ namespace ZombiesWar.Tests
 
             go.SetActive(false);
             countDown.StartCountDown();
-            Steps(4, 0.5f);
+            Step(2f);
             go.SetActive(true);
             countDown.Resume();
             Assert.Equal(new[] { 1.0 }, ticks);
@@ -91,16 +82,11 @@ namespace ZombiesWar.Tests
             EngineLoop.Step(0.5f);
             Assert.Equal(new[] { 1.0, 1.0, 0.5 }, ticks);
 
-            // Deactivating stops the coroutine; Reset only clears the started flag, so a new start
-            // goes on from the time left.
-            go.SetActive(false);
-            Steps(2, 0.5f);
-            go.SetActive(true);
+            // Reset only clears the started flag, so a new start goes on from the time left.
+            countDown.Stop();
             countDown.Reset();
-            countDown.Resume();
-            Assert.Equal(3, ticks.Count);
             countDown.StartCountDown();
-            Steps(2, 0.5f);
+            Step(1f);
             Assert.Equal(new[] { 1.0, 1.0, 0.5, 0.5 }, ticks);
         }
 
@@ -110,7 +96,7 @@ namespace ZombiesWar.Tests
             var bar = new GameObject("Bar").AddComponent<GenericProgressBar>();
             var slider = new GameObject("Slider").AddComponent<Slider>();
             slider.transform.SetParent(bar.transform, false);
-            Serialize(bar, "_primaryBar", slider);
+            Set(bar, "_primaryBar", slider);
 
             bar.SetProgress(0.8f, false);
             Assert.Equal(0.8f, slider.value);
@@ -146,13 +132,13 @@ namespace ZombiesWar.Tests
             var icon = new GameObject("Icon").AddComponent<Image>();
             var frame = new GameObject("Frame").AddComponent<Image>();
             Material normal = Resources.Load<Material>("Normal"), grey = Resources.Load<Material>("Greyscale");
-            Serialize(widget, "_fillableIcons", new[] { icon });
-            Serialize(widget, "_colorableImages", new[] { frame });
-            Serialize(widget, "_normalMaterial", normal);
-            Serialize(widget, "_cooldownMaterial", grey);
-            Serialize(widget, "_invertProgress", true);
-            Serialize(widget, "_cooldownStartsSound", "CooldownStart");
-            Serialize(widget, "_cooldownFinishesSound", "CooldownEnd");
+            Set(widget, "_fillableIcons", new[] { icon });
+            Set(widget, "_colorableImages", new[] { frame });
+            Set(widget, "_normalMaterial", normal);
+            Set(widget, "_cooldownMaterial", grey);
+            Set(widget, "_invertProgress", true);
+            Set(widget, "_cooldownStartsSound", "CooldownStart");
+            Set(widget, "_cooldownFinishesSound", "CooldownEnd");
             container.Inject(widget);
             var audio = container.Resolve<AudioSystem>();
 

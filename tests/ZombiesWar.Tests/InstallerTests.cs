@@ -6,6 +6,7 @@ using Xunit;
 using Zaltanix.ZombiesWar;
 using Zaltanix.ZombiesWar.Ui;
 using Zenject;
+using static ZombiesWar.Example.MenuPrefabs;
 
 namespace ZombiesWar.Tests
 {
@@ -20,8 +21,7 @@ namespace ZombiesWar.Tests
         {
             var container = new DiContainer();
             var installer = new GameObject("Installer").AddComponent<ZombiesWarInstaller>();
-            typeof(ZombiesWarInstaller).GetField("_menuProvider", Members)
-                .SetValue(installer, new GameObject("Menus").AddComponent<ZombiesWarMenuProvider>());
+            Set(installer, "_menuProvider", new GameObject("Menus").AddComponent<ZombiesWarMenuProvider>());
             container.Inject(installer);
             installer.InstallBindings();
 

@@ -8,7 +8,6 @@ using zaltanix.coreserver.calls;
 using zaltanix.coreserver.calls.gachas;
 using Zaltanix.Core.Game.Audio;
 using Zaltanix.Core.Game.Utils.Pools;
-using Zaltanix.ZombiesWar;
 using Zaltanix.ZombiesWar.Base;
 using Zaltanix.ZombiesWar.Characters;
 using Zaltanix.ZombiesWar.Gameplay;
@@ -21,6 +20,7 @@ using Zaltanix.ZombiesWar.Ui.Widgets;
 using Zaltanix.ZombiesWar.Utils.Localization;
 using Zaltanix.ZombieWar.Gameplay;
 using Zenject;
+using ZombiesWar.Example;
 using static ZombiesWar.Example.MenuPrefabs;
 using MenuType = Zaltanix.ZombiesWar.Ui.ZombiesWarMenuProvider.MenuType;
 
@@ -38,12 +38,7 @@ namespace ZombiesWar.Tests
         {
             EngineLoop.Reset();
             _server = GameServer.GameServerHost.Start();
-            _player = _server.AddPlayer();
-            var installer = new GameObject("Installer").AddComponent<ZombiesWarInstaller>();
-            Set(installer, "_serverUrl", _server.Url);
-            Set(installer, "_session", _player.Session);
-            _container.Inject(installer);
-            installer.InstallBindings();
+            _player = BattleScene.Install(_container, _server);
 
             _menus = BuildMenus(_container, typeof(ArenaMenu), typeof(ChapterSelectionMenu), typeof(LevelSelectionMenu),
                 typeof(CharacterInfoMenu), typeof(EndBattleMenu), typeof(NickMenu), typeof(SquadMenu), typeof(LevelUpPopup));

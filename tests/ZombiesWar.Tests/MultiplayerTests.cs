@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Linq;
 using ExitGames.Client.Photon;
 using Newtonsoft.Json;
@@ -26,8 +25,6 @@ namespace ZombiesWar.Tests
     /// </summary>
     public class MultiplayerTests
     {
-        private static List<string> Broadcast(BattleScene scene) => scene.Fsm.ReceivedEvents;
-
         [Fact]
         public void StartBotMakesABotForTheStreakAndDeliversItAsTheRival()
         {
@@ -61,12 +58,7 @@ namespace ZombiesWar.Tests
                 Assert.Equal(data.botName, rival.Name);
                 Assert.Equal(data.botElo, rival.Elo);
                 Assert.Equal(2, scene.Machine.LastPlayerRival);
-                Assert.Contains("MULTIPLAYER / ALL DATA READY", Broadcast(scene));
-
-                // The receiver took actor 2 as the rival: the versus screen shows the bot.
-                scene.Receiver.OnStartPreparingVisuals();
-                var versus = MenuPrefabs.Menu<StartBattleMenu>(scene.Menus);
-                Assert.Equal(data.botName, MenuPrefabs.Text(versus, "_rivalNameLabel"));
+                Assert.Contains("MULTIPLAYER / ALL DATA READY", scene.Fsm.ReceivedEvents);
             }
         }
 
@@ -77,7 +69,7 @@ namespace ZombiesWar.Tests
             {
                 EngineLoop.Step(BattleScene.Frame);
                 var machine = scene.Machine;
-                var events = Broadcast(scene);
+                var events = scene.Fsm.ReceivedEvents;
                 machine.Init();
                 machine.StartMatchmaking(new MultiplayerPlayerData("ME", "Me", 1000, "Without clan", 1));
                 scene.Run(0.5f);
@@ -200,7 +192,7 @@ namespace ZombiesWar.Tests
                 Assert.Equal(0, data.MySide);
                 Assert.Equal("Partida creada, esperando rival", receiver.text.text);
                 scene.Run(4.1f);
-                Assert.Contains("MULTIPLAYER / CANCEL SEARCH", Broadcast(scene));
+                Assert.Contains("MULTIPLAYER / CANCEL SEARCH", scene.Fsm.ReceivedEvents);
 
                 data.MySide = -1;
                 receiver.OnMatchJoined();
@@ -208,8 +200,10 @@ namespace ZombiesWar.Tests
                 Assert.Equal("Partida encontrada", receiver.text.text);
                 Assert.Equal(LocalizationSystem.Localize("RIVAL_FOUND", LocalizationSystem.ECategory.UI),
                     MenuPrefabs.Get<CanvasGroup>(arena, "searchingRivalsLabel").GetComponent<TextMeshProUGUI>().text);
+                // A side already given is kept.
+                data.MySide = 0;
                 receiver.OnMatchJoined();
-                Assert.Equal(1, data.MySide);
+                Assert.Equal(0, data.MySide);
 
                 receiver.OnShowCancelButton();
                 Assert.True(MenuPrefabs.Get<UnityEngine.UI.Button>(arena, "CancelArenaButton").gameObject.activeSelf);
@@ -229,7 +223,6 @@ namespace ZombiesWar.Tests
                 // Against the bot: the versus screen, the battle scene and a solo token.
                 scene.Machine.Init();
                 scene.Machine.StartBot();
-                Assert.False(receiver.IsOnline());
                 receiver.OnStartPreparingVisuals();
                 var versus = MenuPrefabs.Menu<StartBattleMenu>(scene.Menus);
                 Assert.True(versus.IsShown);

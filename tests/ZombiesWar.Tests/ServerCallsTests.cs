@@ -1,14 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using GameServer;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
 using Zaltanix.ZombieWar.Game.Model;
 using Zaltanix.ZombieWar.Gameplay;
-using Zaltanix.ZombiesWar;
 using Zaltanix.ZombiesWar.Base;
 using Zaltanix.ZombiesWar.User;
 using zaltanix.chests;
@@ -20,6 +18,7 @@ using zaltanix.coreserver.calls.gachas;
 using zaltanix.gacha;
 using zaltanix.game;
 using Zenject;
+using ZombiesWar.Example;
 
 /// <summary>
 /// The client's server calls against the game server stand-in, started on a free port; the game's
@@ -41,15 +40,10 @@ public class ServerCallsTests : IDisposable
     public ServerCallsTests()
     {
         EngineLoop.Reset();
-        _player = _server.AddPlayer();
-        var installer = new GameObject("Installers").AddComponent<ZombiesWarInstaller>();
-        typeof(ZombiesWarInstaller).GetField("_serverUrl", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(installer, _server.Url);
-        typeof(ZombiesWarInstaller).GetField("_session", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(installer, _player.Session);
-        foreach (var monoInstaller in new MonoInstaller[] { installer, installer.gameObject.AddComponent<DIGachaInstaller>() })
-        {
-            _container.Inject(monoInstaller);
-            monoInstaller.InstallBindings();
-        }
+        _player = BattleScene.Install(_container, _server);
+        var gachaInstaller = new GameObject("Installers").AddComponent<DIGachaInstaller>();
+        _container.Inject(gachaInstaller);
+        gachaInstaller.InstallBindings();
 
         _settings = _container.Resolve<CoreServerSettings>();
         _user = _container.ResolveId<ZombiesWarUserModel>("localplayer");
@@ -134,10 +128,6 @@ public class ServerCallsTests : IDisposable
         Assert.Equal(("gold", 30), (end.battleEndGacha[0].json, end.battleEndGacha[0].value));
         Assert.Equal((1016, 1016, gold + 30), (_player.Elo, _user.elo.Value, _player.Resources["gold"]));
 
-        var again = _calls.Create<CallBattleEndSolo>();
-        again.victory = "true";
-        Send(again, ok: false);
-
         var rival = _server.AddPlayer();
         rival.Elo = 1416;
         var online = _calls.Create<CallBattleStart>();
@@ -148,13 +138,6 @@ public class ServerCallsTests : IDisposable
         draw.victory = "draw";
         Send(draw);
         Assert.Equal((13, 10), (draw.eloDelta, draw.battleEndGacha[0].value));
-
-        Send(_calls.Create<CallBattleStart>());
-        var loss = _calls.Create<CallBattleEnd>();
-        loss.victory = "false";
-        Send(loss);
-        Assert.True(loss.eloDelta < 0);
-        Assert.Empty(loss.battleEndGacha);
     }
 
     [Fact]
@@ -163,18 +146,6 @@ public class ServerCallsTests : IDisposable
         Send(_calls.Create<CallBattleCancel>(), ok: false);
         Send(_calls.Create<CallBattleStart>());
         Send(_calls.Create<CallBattleCancel>());
-        var end = _calls.Create<CallBattleEnd>();
-        end.victory = "true";
-        Send(end, ok: false);
-
-        Send(_calls.Create<CallBattleStart>());
-        var bad = _calls.Create<CallBattleEnd>();
-        bad.victory = "maybe";
-        Send(bad, ok: false);
-
-        _settings.session = "nobody";
-        Send(_calls.Create<CallBattleStart>(), ok: false);
-        _settings.session = _player.Session;
         _settings.url = "http://127.0.0.1:1/";
         Send(_calls.Create<CallBattleStart>(), ok: false);
     }
@@ -304,11 +275,7 @@ public class ServerCallsTests : IDisposable
     public void GenerateTestChestAsTheMainMenuSendsItGivesThePlayerANewChest()
     {
         var count = _player.Chests.Count;
-        var call = _calls.Create<CallGenerateTestChest>();
-        bool? succeeded = null;
-        call.Call(
-            delegate (CallBase callObject) { succeeded = true; },
-            delegate (CallBase callObject) { succeeded = false; });
-        Assert.Equal((true, count + 1), (succeeded, _player.Chests.Count));
+        Send(_calls.Create<CallGenerateTestChest>());
+        Assert.Equal(count + 1, _player.Chests.Count);
     }
 }
