@@ -36,6 +36,7 @@ using zaltanix.kernel;
 using Zaltanix.ZombiesWar.Utils.Localization;
 using Zenject;
 using ZombiesWar.Ui.Widgets;
+using static ZombiesWar.Example.MenuPrefabs;
 using static ZombiesWar.Example.UnitPrefabs;
 using PlayerSettings = Zaltanix.ZombiesWar.Settings.Battle.SceneSettings.PlayerSettings;
 

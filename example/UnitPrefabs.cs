@@ -1,5 +1,4 @@
 using System;
-using System.Reflection;
 using BehaviorDesigner.Runtime;
 using TMPro;
 using UnityEngine;
@@ -17,6 +16,7 @@ using Zaltanix.ZombiesWar.Gameplay.Sight;
 using Zaltanix.ZombiesWar.Ui.Widgets;
 using Zaltanix.ZombiesWar.Utils.Behaviours;
 using ZombiesWar.Controllers.Characters;
+using static ZombiesWar.Example.MenuPrefabs;
 
 namespace ZombiesWar.Example
 {
@@ -135,17 +135,6 @@ namespace ZombiesWar.Example
             var area = target.AddComponent<Area>();
             area.Initialize();
             return area;
-        }
-
-        public static void Set(object target, string field, object value)
-        {
-            var type = target.GetType();
-            FieldInfo info = null;
-            for (; info == null && type != null; type = type.BaseType)
-            {
-                info = type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-            }
-            info.SetValue(target, value);
         }
 
         public static void SetProperty(object target, string property, object value)

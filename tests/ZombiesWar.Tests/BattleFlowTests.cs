@@ -168,7 +168,7 @@ namespace ZombiesWar.Tests
             using (var scene = Started())
             {
                 var battle = scene.Battle;
-                UnitPrefabs.Set(battle.Phases, "_regularTime", 1f);
+                MenuPrefabs.Set(battle.Phases, "_regularTime", 1f);
                 scene.Run(1.1f);
                 Assert.False(scene.Data.InFinishFlow);
                 Assert.InRange(battle.RemainingTime, 59f, 60f);
@@ -247,7 +247,7 @@ namespace ZombiesWar.Tests
             using (var scene = Started())
             {
                 var battle = scene.Battle;
-                UnitPrefabs.Set(battle.Bot, "_thinkTimer", 100f);
+                MenuPrefabs.Set(battle.Bot, "_thinkTimer", 100f);
                 int before = scene.Events.Count;
                 scene.Run(2f);
                 Assert.Equal(before, scene.Events.Count);

@@ -20,6 +20,7 @@ using Zaltanix.ZombiesWar.Model.Factions;
 using Zaltanix.ZombiesWar.Ui.Widgets;
 using Zenject;
 using ZombiesWar.Controllers.Characters;
+using static ZombiesWar.Example.MenuPrefabs;
 using static ZombiesWar.Example.UnitPrefabs;
 
 namespace ZombiesWar.Tests;
