@@ -3,9 +3,11 @@ using System;
 using Zaltanix.ZombiesWar.User;
 using zaltanix.coreserver;
 using zaltanix.coreserver.calls;
+using zaltanix.coreserver.calls.gachas;
 using zaltanix.corebase;
 using zaltanix.corebase.user;
 using Zenject;
+using UnityEngine;
 
 /// <summary>
 /// Solo variant of the battle-end request; only the command path differs from the base.

@@ -5,6 +5,7 @@ using zaltanix.coreserver.calls;
 using zaltanix.corebase;
 using zaltanix.corebase.user;
 using Zenject;
+using UnityEngine;
 
 /// <summary>
 /// Request that starts a solo battle; the elo setter supplies the rating to play at.

@@ -6,6 +6,7 @@ using Zaltanix.ZombiesWar.Controllers;
 using Zaltanix.ZombiesWar.Controllers.Battle;
 using Zaltanix.ZombiesWar.Gameplay;
 using Zaltanix.ZombiesWar.Gameplay.Attack;
+using Zaltanix.ZombiesWar.Gameplay.Health;
 using Zaltanix.ZombiesWar.Gameplay.Sight;
 using Zaltanix.ZombiesWar.Utils.Behaviours;
 using UnityEngine;

@@ -8,6 +8,7 @@ using Zenject;
 using Zaltanix.ZombieWar.Gameplay;
 using TMPro;
 using zaltanix.corebase.user;
+using DG.Tweening;
 using zaltanix.corebase;
 using zaltanix.kernel;
 

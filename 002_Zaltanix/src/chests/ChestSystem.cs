@@ -2,12 +2,14 @@ using zaltanix.corebase;
 using zaltanix.coreserver.calls.chests;
 using zaltanix.coreserver.calls.gachas;
 using zaltanix.coreserver.calls;
+using zaltanix.resources;
 using zaltanix.coreserver.controllers;
 using zaltanix.buildings;
 using Zaltanix.Core.Game;
 using System;
 using System.Collections.Generic;
 using Zenject;
+using UnityEngine;
 using Zaltanix.Core.Game.Base.Warehouses;
 using Zaltanix.Core.Analytics;
 

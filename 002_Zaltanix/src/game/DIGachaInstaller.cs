@@ -1,4 +1,5 @@
 using Zenject;
+using UnityEngine;
 
 namespace zaltanix.game
 {

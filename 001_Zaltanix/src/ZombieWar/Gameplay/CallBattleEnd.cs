@@ -7,6 +7,7 @@ using zaltanix.coreserver.calls.gachas;
 using zaltanix.corebase;
 using zaltanix.corebase.user;
 using Zenject;
+using UnityEngine;
 
 namespace Zaltanix.ZombieWar.Gameplay {
     /// <summary>

@@ -5,6 +5,7 @@ using zaltanix.coreserver.calls;
 using zaltanix.corebase;
 using zaltanix.corebase.user;
 using Zenject;
+using UnityEngine;
 
 namespace Zaltanix.ZombieWar.Gameplay {
     /// <summary>

@@ -5,9 +5,11 @@ using zaltanix.corebase;
 using Zaltanix.Core.Game.Utils.Pools;
 using Zaltanix.Messaging;
 using Zaltanix.ZombiesWar.Gameplay;
+using Zaltanix.ZombiesWar.Gameplay.Areas;
 using Zaltanix.ZombiesWar.Ui.Widgets;
 using Zaltanix.ZombiesWar.Utils.Behaviours;
 using Zaltanix.ZombiesWar.Model.Factions;
+using Zaltanix.ZombiesWar.Model.Battle;
 using DG.Tweening;
 using UnityEngine;
 

@@ -2,6 +2,7 @@ using Zaltanix.Core.Game;
 using Newtonsoft.Json;
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.UI;
 using Zaltanix.ZombiesWar.Utils;
 using DG.Tweening;
 using Zaltanix.ZombiesWar.Controllers.Battle;

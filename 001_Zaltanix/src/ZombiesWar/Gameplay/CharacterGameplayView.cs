@@ -1,4 +1,5 @@
 using System;
+using DG.Tweening;
 using Zaltanix.ZombiesWar.Utils.Behaviours;
 using Zaltanix.ZombiesWar.Model;
 using Zaltanix.ZombiesWar.Model.Battle;

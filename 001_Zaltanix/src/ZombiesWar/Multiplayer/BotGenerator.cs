@@ -1,10 +1,12 @@
 using System.Collections.Generic;
+using Zaltanix.ZombiesWar.Ai;
 using Zaltanix.ZombiesWar.Ai.Bot;
 using Zaltanix.ZombiesWar.Base;
 using Zaltanix.ZombiesWar.Characters;
 using Zaltanix.ZombiesWar.Gameplay;
 using Zaltanix.ZombiesWar.User;
 using UnityEngine;
+using Zenject;
 using Zaltanix.ZombieWar.Game.Model;
 
 namespace Zaltanix.ZombiesWar.Multiplayer

@@ -1,4 +1,5 @@
 using ExitGames.Client.Photon;
+using Newtonsoft.Json;
 using zaltanix.corebase;
 using Zaltanix.ZombieWar.Game.Model;
 using Zaltanix.ZombiesWar.User;

@@ -13,7 +13,9 @@ using Zaltanix.ZombiesWar.Base;
 using Zaltanix.ZombiesWar.User;
 using PhotonHashtable = ExitGames.Client.Photon.Hashtable;
 using System.Collections.Generic;
+using Zaltanix.ZombiesWar.Utils;
 using zaltanix.coreserver.calls;
+using zaltanix.corebase.user;
 using zaltanix.corebase;
 
 namespace Zaltanix.ZombiesWar.Multiplayer

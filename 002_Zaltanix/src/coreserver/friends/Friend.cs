@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using zaltanix.corebase;
 using Newtonsoft.Json;
 using UniRx;
 

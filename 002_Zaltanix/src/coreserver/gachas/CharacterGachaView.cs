@@ -1,3 +1,4 @@
+using zaltanix.corebase;
 using zaltanix.coreserver.calls.gachas;
 using UnityEngine;
 

@@ -7,6 +7,7 @@ using Zenject;
 using zaltanix.ui;
 using UnityEngine.UI;
 using UnityEngine.Events;
+using UnityEngine.EventSystems;
 
 namespace zaltanix.coreserver.gachas
 {

@@ -1,5 +1,7 @@
+using zaltanix.corebase;
 using zaltanix.coreserver.calls.gachas;
 using UnityEngine;
+using Zaltanix.Core.Game.Utils;
 
 namespace zaltanix.coreserver.gachas
 {

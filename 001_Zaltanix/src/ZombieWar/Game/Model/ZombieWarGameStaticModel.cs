@@ -1,11 +1,14 @@
 using System.Collections.Generic;
+using Zaltanix.Assets.Game.Scripts.Factory.Character;
 using zaltanix.buildings;
 using zaltanix.corebase;
 using zaltanix.inapp;
 using Zaltanix.Core.Game.Arenas;
+using Zaltanix.Core.Game.Base.Model.IncrementalSales;
 using Zaltanix.Core.Game.Base.Model.Inbox;
 using Zaltanix.Core.Game.Base.Model.Progress;
 using Zaltanix.Core.Game.Base.Model.Quests;
+using Zaltanix.Core.Game.Base.Model.Sales;
 using Zaltanix.Core.Game.Base.Model.Statistics;
 using zaltanix.coreserver.friends;
 using Zaltanix.ZombiesWar.Ai.Bot;
@@ -14,6 +17,7 @@ using Zaltanix.ZombiesWar.Gameplay;
 using Zaltanix.ZombiesWar.Model.Factions;
 using Zaltanix.ZombiesWar.Model.Items;
 using Newtonsoft.Json;
+using UnityEngine;
 
 namespace Zaltanix.ZombieWar.Game.Model
 {

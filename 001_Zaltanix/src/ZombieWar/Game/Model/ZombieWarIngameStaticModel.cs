@@ -1,4 +1,5 @@
 using zaltanix.corebase;
+using Zaltanix.ZombiesWar.Ai;
 using Zaltanix.ZombiesWar.Gameplay;
 using Zaltanix.ZombiesWar.User;
 using Zaltanix.ZombiesWar.Model.Factions;

@@ -1,5 +1,6 @@
 using Zaltanix.ZombiesWar.Characters;
 using Zaltanix.ZombiesWar.Gameplay;
+using Zaltanix.ZombiesWar.Gameplay.Areas;
 using Zaltanix.ZombiesWar.Model.Battle;
 using Zaltanix.ZombiesWar.Ui.Widgets;
 using UnityEngine;

@@ -1,3 +1,4 @@
+using DG.Tweening;
 using Zaltanix.ZombiesWar.Model;
 using Zaltanix.ZombiesWar.Model.Battle;
 using Zaltanix.ZombiesWar.Model.Factions;

@@ -5,6 +5,7 @@ using Zaltanix.Core.Game.Audio;
 using Zaltanix.Core.Game;
 using Zaltanix.ZombiesWar.Gameplay.Characters;
 using Zaltanix.ZombiesWar.Utils;
+using Zaltanix.ZombiesWar.Utils.Behaviours;
 using DG.Tweening;
 
 using UnityEngine;

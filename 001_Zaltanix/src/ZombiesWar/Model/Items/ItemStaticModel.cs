@@ -1,3 +1,4 @@
+using zaltanix.corebase;
 using Zaltanix.ZombiesWar.Characters;
 using Newtonsoft.Json;
 

@@ -2,6 +2,7 @@ using Zaltanix.ZombiesWar.Characters;
 using Zaltanix.ZombiesWar.Gameplay;
 using Zaltanix.ZombiesWar.Model.Battle;
 using Zaltanix.ZombiesWar.Model.Factions;
+using Newtonsoft.Json;
 using UnityEngine;
 
 namespace Zaltanix.ZombiesWar.Model.Spells

@@ -1,4 +1,5 @@
 using HutongGames.PlayMaker;
+using UnityEngine;
 
 namespace Zaltanix.ZombiesWar.PlayMaker.Actions
 {

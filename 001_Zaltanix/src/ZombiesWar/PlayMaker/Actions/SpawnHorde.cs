@@ -1,5 +1,6 @@
 using System;
 using Zaltanix.ZombiesWar.Controllers.Battle;
+using Zaltanix.ZombiesWar.Model.Factions;
 using HutongGames.PlayMaker;
 using UnityEngine;
 

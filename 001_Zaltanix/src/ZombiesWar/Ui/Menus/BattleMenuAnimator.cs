@@ -2,6 +2,7 @@ using Zaltanix.ZombiesWar.Ui.Menus;
 using Zaltanix.ZombiesWar.Utils.Behaviours;
 using DG.Tweening;
 using UnityEngine;
+using Zenject;
 
 namespace Zaltanix.ZombiesWar.Ui.Menus
 {

@@ -1,7 +1,10 @@
+using Zaltanix.Core.Game.Utils;
 using Zaltanix.Core.Game.Utils.ExtensionMethods;
+using Zaltanix.Core.Game.Utils.Pools;
 using Zaltanix.ZombiesWar.Ui.Widgets;
 using Zaltanix.ZombiesWar.Utils.Localization;
 using zaltanix.ui;
+using DG.Tweening;
 using DoozyUI;
 using TMPro;
 using UnityEngine;

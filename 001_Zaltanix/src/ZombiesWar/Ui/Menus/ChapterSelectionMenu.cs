@@ -1,7 +1,9 @@
 using System.Collections.Generic;
 using zaltanix.corebase;
 using Zaltanix.Core.Game.AssetsProviders;
+using Zaltanix.Core.Game.Stats;
 using Zaltanix.Core.Game.Utils.Pools;
+using Zaltanix.Messaging;
 using Zaltanix.ZombieWar.Game.Model;
 using Zaltanix.ZombiesWar.Gameplay;
 using Zaltanix.ZombiesWar.Ui.Widgets;

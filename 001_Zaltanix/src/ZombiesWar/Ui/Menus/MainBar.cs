@@ -1,3 +1,4 @@
+using DG.Tweening;
 using System.Collections;
 using TMPro;
 using UnityEngine;
@@ -5,8 +6,11 @@ using UnityEngine.UI;
 using Zenject;
 using zaltanix.corebase.user;
 using Zaltanix.Core.Game.Audio;
+using Zaltanix.Core.Game.Base.Warehouses;
 using Zaltanix.ExtensionMethods;
+using Zaltanix.Messaging;
 using Zaltanix.ZombiesWar.Base;
+using Zaltanix.ZombiesWar.Characters;
 using Zaltanix.ZombiesWar.Gameplay;
 using Zaltanix.ZombiesWar.Multiplayer;
 using Zaltanix.ZombiesWar.Ui.Widgets;

@@ -13,6 +13,7 @@ using zaltanix.coreserver.calls.chests;
 using zaltanix.corebase.user;
 using zaltanix.kernel;
 using zaltanix.tutorial;
+using zaltanix.inapp;
 
 using Zaltanix.Core.Game.AssetsProviders;
 using Zaltanix.Core.Game.Base.Warehouses;
@@ -25,6 +26,7 @@ using Zaltanix.ZombiesWar.Multiplayer;
 using Zaltanix.ZombiesWar.Ui.Widgets;
 using Zaltanix.ZombiesWar.User;
 using ZombiesWar.Systems.Tutorial;
+using Zaltanix.ExtensionMethods;
 
 namespace Zaltanix.ZombiesWar.Ui.Menus
 {

@@ -23,6 +23,7 @@ using Zaltanix.ZombiesWar.Controllers.User;
 using Zaltanix.ZombiesWar.Model;
 using Zaltanix.ZombiesWar.Ui.Menus;
 using Zaltanix.ZombiesWar.Model.Gachas.Prizes;
+using Zaltanix.Core.Game.Utils;
 
 namespace Zaltanix.ZombiesWar.Ui.Widgets
 {

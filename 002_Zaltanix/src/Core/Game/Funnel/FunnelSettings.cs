@@ -1,3 +1,4 @@
+using UnityEngine;
 
 
 namespace Zaltanix.Core.Game.Funnel

@@ -1,3 +1,4 @@
+using UnityEngine;
 using zaltanix.taskmanager;
 using Zenject;
 
