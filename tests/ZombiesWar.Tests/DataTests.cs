@@ -1,5 +1,4 @@
 using System.Linq;
-using Newtonsoft.Json;
 using UnityEngine;
 using Xunit;
 using Zaltanix.ZombieWar.Game.Model;
@@ -11,7 +10,6 @@ using Zaltanix.ZombiesWar.User;
 using zaltanix.buildings;
 using zaltanix.corebase;
 using zaltanix.corebase.user;
-using zaltanix.coreserver.friends;
 using Zenject;
 
 namespace ZombiesWar.Tests
@@ -56,11 +54,15 @@ namespace ZombiesWar.Tests
             Assert.Equal(8, ((ZombieWarConfigModel) _static.GetConfiguration()).squad_size);
             Assert.Null(_static.GetCharacter(null));
             Assert.Null(_static.GetChest("GONE_BOX"));
+        }
 
-            var ingame = JsonConvert.DeserializeObject<ZombieWarIngameStaticModel>("{'shop_chest_cards': ['1-2_3-4', '5-6_7-8_9-9']}");
-            Assert.Equal("3-4", ingame.GetChestCardsByRarity(0, 1));
-            Assert.Equal("9-9", ingame.GetChestCardsByRarity(7, 2)); // past the last arena: the last entry
-            Assert.Equal("0-0", ingame.GetChestCardsByRarity(0, 2)); // rarity missing in that arena
+        [Fact]
+        public void InGameDataGivesChestCardsByArenaAndRarity()
+        {
+            var ingame = (ZombieWarIngameStaticModel) _static.GetInGame();
+            Assert.Equal("4-6", ingame.GetChestCardsByRarity(1, (int) ERarity.Rare));
+            Assert.Equal("2-3", ingame.GetChestCardsByRarity(7, (int) ERarity.Epic)); // past the last arena: the last entry
+            Assert.Equal("0-0", ingame.GetChestCardsByRarity(0, (int) ERarity.Legendary)); // rarity missing in that arena
         }
 
         [Fact]
@@ -134,13 +136,14 @@ namespace ZombiesWar.Tests
         }
 
         [Fact]
-        public void FriendModelFromJson()
+        public void PlayerDataWithFriendsAnswersByNickAndCount()
         {
-            var model = JsonConvert.DeserializeObject<FriendModel>(
-                "{'last_refresh': 5, 'friendsCount': 2, 'friends': {'bob': {'Nick': 'bob', 'Level': 3}, 'ann': {'Nick': 'ann'}}}");
-            Assert.Equal(3, model.GetFriendByNick("bob").Level);
-            Assert.Null(model.GetFriendByNick("carl"));
-            Assert.Equal(2, model.friendsCount);
+            Assert.Equal(0, _dynamic.GetFriends().friendsCount); // the new player has none
+
+            _dynamic.Load("{'friends': {'friendsCount': 2, 'friends': {'bob': {'Nick': 'bob', 'Level': 3}, 'ann': {'Nick': 'ann'}}}}");
+            Assert.Equal(3, _dynamic.GetFriends().GetFriendByNick("bob").Level);
+            Assert.Null(_dynamic.GetFriends().GetFriendByNick("carl"));
+            Assert.Equal(2, _dynamic.GetFriends().friendsCount);
         }
     }
 }

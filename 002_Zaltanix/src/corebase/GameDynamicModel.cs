@@ -30,6 +30,8 @@ namespace zaltanix.corebase {
         [JsonProperty("quests")] protected Dictionary<string, TQuest> _quests = new Dictionary<string, TQuest>();
         [JsonProperty("quest_groups")] protected Dictionary<string, TQuestGroup> _questGroups = new Dictionary<string, TQuestGroup>();
         [JsonProperty] public Dictionary<string, TSale> sales = new Dictionary<string, TSale>();
+        [JsonProperty] protected TFriend friends;
+        [JsonProperty("suggested_friends")] protected TSuggestedFriends suggestedFriends;
 
         /// <summary>
         /// Replaces the sections the player data JSON holds; the others keep their content.
@@ -52,6 +54,8 @@ namespace zaltanix.corebase {
         public TInventory GetInventory(string uid) { return Find(inventories, uid); }
         public ChestDynamicModel GetPlayerChest(string slot) { return Find(playerChests, slot); }
         public ChestDynamicModel GetFreeChest(string id) { return Find(freeChests, id); }
+        public TFriend GetFriends() { return friends; }
+        public TSuggestedFriends GetSuggestedFriends() { return suggestedFriends; }
         public void RemovePlayerChest(string slot) { playerChests.Remove(slot); }
         public void RemoveFreeChest(string id) { freeChests.Remove(id); }
 

@@ -12,6 +12,7 @@ namespace zaltanix.corebase {
     /// </summary>
     public class GameStaticModel<TInApp, TInGame, TResource, TCharacter, TLeveling, TItem, TBuilding, TInventory,
         TConfiguration, TGachaSpin, TBundle, TArena, TQuest, TQuestGroup> : IGameStaticModel
+        where TInGame : InGameStaticModel
         where TResource : ResourceStaticModel
         where TCharacter : CharacterStaticModel
         where TItem : ItemStaticModel
@@ -34,6 +35,7 @@ namespace zaltanix.corebase {
         [JsonProperty] Dictionary<string, TQuest> quests = new Dictionary<string, TQuest>();
         [JsonProperty] Dictionary<string, TQuestGroup> quest_groups = new Dictionary<string, TQuestGroup>();
         [JsonProperty] TConfiguration configuration;
+        [JsonProperty] TInGame in_game;
 
         /// <summary>
         /// Fills this model from the static data JSON; sections missing in it keep their content.
@@ -54,6 +56,7 @@ namespace zaltanix.corebase {
         public QuestStaticModel GetQuest(string id) { return Find(quests, id); }
         public QuestGroupStaticModel GetQuestGroup(string id) { return Find(quest_groups, id); }
         public ConfigurationStaticModel GetConfiguration() { return configuration; }
+        public InGameStaticModel GetInGame() { return in_game; }
 
         /// <summary>
         /// The first resource flagged premium; null when none is.
