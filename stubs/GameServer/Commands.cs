@@ -33,8 +33,9 @@ namespace GameServer
                 ["/Chests/StartOpen"] = (p, f) =>
                 {
                     var chest = Closed(p, f);
-                    chest.FinishOpen = Int(f, "time") + OpenSeconds(host, chest);
-                    return new { };
+                    chest.StartOpen = Int(f, "time");
+                    chest.FinishOpen = chest.StartOpen + OpenSeconds(host, chest);
+                    return State(p, new { }, chests: true);
                 },
                 ["/Chests/OpenInstantly"] = (p, f) =>
                 {
@@ -51,15 +52,28 @@ namespace GameServer
                     Charge(p, Premium(host), PremiumFor(host, left > 0 ? left : throw new Refusal("chest already open")));
                     return Open(host, p, f);
                 },
-                // The test chest is of the template that takes longest to open, to try the timers on.
+                // The test chest is of the template that takes longest to open, to try the timers on; it
+                // takes the first free slot and is won in the first arena.
                 ["/Chests/GenerateTest"] = (p, f) =>
                 {
                     var template = (host.Static["chests"] as JObject)?.Properties().OrderByDescending(c => (int?)c.Value["time_to_open"] ?? 0)
                         .FirstOrDefault()?.Name ?? throw new Refusal("no chest templates");
-                    p.Chests["test" + ++p.ChestsMade] = new Chest { Template = template };
-                    return new { };
+                    var slot = 0;
+                    while (p.Chests.Values.Any(c => c.Slot == slot.ToString()))
+                    {
+                        slot++;
+                    }
+
+                    p.Chests["test" + ++p.ChestsMade] = new Chest
+                    {
+                        Template = template,
+                        Slot = slot.ToString(),
+                        Arena = (host.Static["arenas"] as JObject)?.Properties().FirstOrDefault()?.Name,
+                        CreationTime = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds(),
+                    };
+                    return State(p, new { }, chests: true);
                 },
-                // A spin gives fragments of the catalogue's characters in turn.
+                // A spin gives fragments of the characters a player can use, in turn.
                 ["/Gacha/Spin"] = (p, f) =>
                 {
                     var spin = host.Static["gacha_spins"]?[f["spin"] ?? ""] ?? throw new Refusal("unknown spin");
@@ -69,7 +83,7 @@ namespace GameServer
                         throw new Refusal("spin not available");
                     }
 
-                    var characters = (host.Static["characters"] as JObject)?.Properties().Select(c => c.Name).ToArray();
+                    var characters = (host.Static["characters"] as JObject)?.Properties().Where(c => (bool?)c.Value["Usable"] == true).Select(c => c.Name).ToArray();
                     if (characters == null || characters.Length == 0)
                     {
                         throw new Refusal("no characters to give");
@@ -85,7 +99,8 @@ namespace GameServer
                     }
 
                     p.Characters[id].Fragments += SpinFragments;
-                    return new { prizes = new[] { new Prize { type = "CHARACTERS", json = id, value = SpinFragments, characters_created = isNew ? new[] { id } : new string[0] } } };
+                    var prize = new Prize { type = "CHARACTERS", json = "Characters/" + id, value = SpinFragments, characters_created = isNew ? new[] { id } : new string[0] };
+                    return State(p, new { prizes = new[] { prize } }, resources: true, characters: true);
                 },
                 ["/Character/LevelUp"] = (p, f) =>
                 {
@@ -107,7 +122,7 @@ namespace GameServer
                     Charge(p, (string)template["EvolutionResources"][next], (int)template["EvolutionAmount"][next]);
                     character.Fragments -= fragments;
                     character.Level = next;
-                    return new { level = next, gold = p.Resources.GetValueOrDefault("gold") };
+                    return State(p, new { level = next }, resources: true);
                 },
             };
 
@@ -121,8 +136,9 @@ namespace GameServer
         }
 
         /// <summary>
-        /// Elo change with K = 32 against the rival's rating; a win gives 30 gold, a draw 10. The answer
-        /// also updates the client's player elo.
+        /// Elo change with K = 32 against the rival's rating; a win gives 30 gold, a draw 10. A win
+        /// extends a winning streak or starts one at 1, a loss a losing one or starts one at -1, a draw
+        /// ends it. The answer also updates the client's player elo and streak.
         /// </summary>
         private static object EndBattle(Player p, NameValueCollection f)
         {
@@ -135,9 +151,10 @@ namespace GameServer
             var expected = 1 / (1 + Math.Pow(10, (p.EnemyElo - p.Elo) / 400.0));
             var eloDelta = (int)Math.Round(EloK * (score - expected));
             p.Elo += eloDelta;
+            p.Streak = score == 1 ? Math.Max(p.Streak, 0) + 1 : score == 0 ? Math.Min(p.Streak, 0) - 1 : 0;
             p.BattleToken = null;
             var gold = score == 1 ? 30 : score > 0 ? 10 : 0;
-            return new { eloDelta, battleEndGacha = gold > 0 ? new[] { Give(p, "gold", gold) } : new Prize[0], player = new { elo = p.Elo } };
+            return new { eloDelta, battleEndGacha = gold > 0 ? new[] { Give(p, "gold", gold) } : new Prize[0], player = new { elo = p.Elo, streak = p.Streak } };
         }
 
         /// <summary>Premium for a time, rounded up, at the premium_rate of the "time" resource.</summary>
@@ -168,7 +185,57 @@ namespace GameServer
         {
             var gold = 10 + OpenSeconds(host, chest ?? ChestOf(p, f)) / 60;
             p.Chests.Remove(f["id"]);
-            return new { prizes = new[] { Give(p, "gold", gold) } };
+            return State(p, new { prizes = new[] { Give(p, "gold", gold) } }, resources: true, chests: true);
+        }
+
+        /// <summary>
+        /// The answer with the player's state that the command changed, as the client's call takes it:
+        /// the resources into its user ("player"), the chests and characters into its player data
+        /// ("dynamicData": player chests by slot, free chests by id, characters by template id).
+        /// </summary>
+        private static JObject State(Player p, object answer, bool resources = false, bool chests = false, bool characters = false)
+        {
+            var json = JObject.FromObject(answer);
+            if (resources)
+            {
+                json["player"] = new JObject { ["resources"] = JObject.FromObject(p.Resources) };
+            }
+
+            var data = new JObject();
+            if (chests)
+            {
+                data["player_chests"] = new JObject(p.Chests.Where(c => !c.Value.Free).Select(c => new JProperty(c.Value.Slot, ChestData(c.Key, c.Value))));
+                data["free_chests"] = new JObject(p.Chests.Where(c => c.Value.Free).Select(c => new JProperty(c.Key, ChestData(c.Key, c.Value))));
+            }
+
+            if (characters)
+            {
+                data["characters"] = new JObject(p.Characters.Select(c => new JProperty(c.Key,
+                    new JObject { ["templateId"] = c.Key, ["level"] = c.Value.Level, ["fragments"] = c.Value.Fragments })));
+            }
+
+            if (data.Count > 0)
+            {
+                json["dynamicData"] = data;
+            }
+
+            return json;
+        }
+
+        private static JObject ChestData(string id, Chest chest)
+        {
+            var data = new JObject
+            {
+                ["id"] = id, ["templateId"] = chest.Template, ["arena"] = chest.Arena, ["creationTime"] = chest.CreationTime,
+                ["isOpening"] = chest.FinishOpen != null,
+            };
+            if (chest.FinishOpen != null)
+            {
+                data["startOpenTime"] = DateTimeOffset.FromUnixTimeSeconds(chest.StartOpen.Value).UtcDateTime;
+                data["finishOpenTime"] = DateTimeOffset.FromUnixTimeSeconds(chest.FinishOpen.Value).UtcDateTime;
+            }
+
+            return data;
         }
 
         private static void Charge(Player p, string resource, int amount)

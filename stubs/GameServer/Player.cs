@@ -11,6 +11,8 @@ namespace GameServer
         public readonly string Session = Guid.NewGuid().ToString("N");
         public readonly string Id = Guid.NewGuid().ToString("N").Substring(0, 12);
         public int Elo = 1000;
+        /// <summary>Wins in a row (positive) or losses in a row (negative); 0 after a draw.</summary>
+        public int Streak;
         public readonly Dictionary<string, int> Resources = new Dictionary<string, int>();
         /// <summary>By chest id.</summary>
         public readonly Dictionary<string, Chest> Chests = new Dictionary<string, Chest>();
@@ -26,6 +28,7 @@ namespace GameServer
         internal Player(JObject user, JObject data)
         {
             Elo = (int?)user?["elo"] ?? Elo;
+            Streak = (int?)user?["streak"] ?? 0;
             foreach (var resource in (user?["resources"] as JObject)?.Properties() ?? Enumerable.Empty<JProperty>())
             {
                 Resources[resource.Name] = (int)resource.Value;
@@ -33,14 +36,19 @@ namespace GameServer
 
             foreach (var (section, free) in new[] { ("player_chests", false), ("free_chests", true) })
             {
-                foreach (var chest in (data?[section] as JObject)?.Properties().Select(p => p.Value) ?? Enumerable.Empty<JToken>())
+                foreach (var slot in (data?[section] as JObject)?.Properties() ?? Enumerable.Empty<JProperty>())
                 {
+                    var chest = slot.Value;
                     var opening = (bool?)chest["isOpening"] ?? false;
                     Chests[(string)chest["id"]] = new Chest
                     {
                         Template = (string)chest["templateId"],
                         Free = free,
-                        FinishOpen = opening ? new DateTimeOffset(DateTime.SpecifyKind((DateTime)chest["finishOpenTime"], DateTimeKind.Utc)).ToUnixTimeSeconds() : (long?)null,
+                        Slot = free ? null : slot.Name,
+                        Arena = (string)chest["arena"],
+                        CreationTime = (int?)chest["creationTime"] ?? 0,
+                        StartOpen = opening ? Unix(chest["startOpenTime"]) : (long?)null,
+                        FinishOpen = opening ? Unix(chest["finishOpenTime"]) : (long?)null,
                     };
                 }
             }
@@ -50,13 +58,20 @@ namespace GameServer
                 Characters[character.Name] = new Character { Level = (int?)character.Value["level"] ?? 1, Fragments = (int?)character.Value["fragments"] ?? 0 };
             }
         }
+
+        private static long Unix(JToken time) => new DateTimeOffset(DateTime.SpecifyKind((DateTime)time, DateTimeKind.Utc)).ToUnixTimeSeconds();
     }
 
     public class Chest
     {
         public string Template;
         public bool Free;
-        /// <summary>Unix second the opening ends; null while the chest is not opening.</summary>
+        /// <summary>The inventory slot of a chest that is not free.</summary>
+        public string Slot;
+        public string Arena;
+        public int CreationTime;
+        /// <summary>Unix seconds the opening started and ends; null while the chest is not opening.</summary>
+        public long? StartOpen;
         public long? FinishOpen;
     }
 

@@ -7,8 +7,8 @@ namespace UnityEngine
 {
     /// <summary>
     /// Loads from the registered assets, else from Resources/&lt;path&gt;.json beside the program (as a
-    /// TextAsset); an asset that is neither a GameObject, a component nor text (a Sprite, Material...)
-    /// and is not there loads blank, named after its path.
+    /// TextAsset); any other asset that is not there (a prefab, Sprite, Material...) loads blank, named
+    /// after its path; missing text or components load null.
     /// </summary>
     public static class Resources
     {
@@ -28,7 +28,14 @@ namespace UnityEngine
             if (Registered.TryGetValue(path, out var asset) && type.IsInstanceOfType(asset)) return asset;
             string file = Path.Combine(AppContext.BaseDirectory, "Resources", path + ".json");
             if (type.IsAssignableFrom(typeof(TextAsset)) && File.Exists(file)) return new TextAsset(File.ReadAllText(file)) { name = Path.GetFileName(path) };
-            if (type == typeof(Object) || type == typeof(TextAsset) || typeof(GameObject) == type || typeof(Component).IsAssignableFrom(type)) return null;
+            if (type == typeof(TextAsset) || typeof(Component).IsAssignableFrom(type)) return null;
+            if (type == typeof(Object) || type == typeof(GameObject))
+            {
+                var prefab = new GameObject(Path.GetFileName(path));
+                prefab.SetActive(false);
+                Registered[path] = prefab;
+                return prefab;
+            }
             var blank = typeof(ScriptableObject).IsAssignableFrom(type) ? ScriptableObject.CreateInstance(type) : (Object)Activator.CreateInstance(type, true);
             blank.name = Path.GetFileName(path);
             return blank;

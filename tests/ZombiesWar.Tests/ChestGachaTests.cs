@@ -21,6 +21,7 @@ using Zaltanix.ZombiesWar.Ui.Widgets;
 using Zaltanix.ZombiesWar.Ui.Widgets.Gacha;
 using Zaltanix.ZombiesWar.Utils.Behaviours;
 using zaltanix.chests;
+using zaltanix.corebase.user;
 using zaltanix.coreserver.calls.gachas;
 using zaltanix.coreserver.gachas;
 using Zenject;
@@ -55,33 +56,17 @@ public class ChestGachaTests : IDisposable
     [Fact]
     public void ChestSlotsShowTheirChestsUnlockOpenWithTheServerAndOnlyCloseTheLoaderOnError()
     {
-        _player.Chests["CHEST_2"] = new GameServer.Chest { Template = "NUCLEAR_BOX" };
+        _player.Chests["CHEST_2"] = new GameServer.Chest { Template = "NUCLEAR_BOX", Slot = "1", Arena = "ARENA_2" };
         _dynamic.Load("{'player_chests':{'0':{'id':'CHEST_1','templateId':'WOODEN_BOX','arena':'ARENA_1'},'1':{'id':'CHEST_2','templateId':'NUCLEAR_BOX','arena':'ARENA_2'}}}");
-        _dynamic.Init();
         var inventory = Build<ChestInventoryWidget>("Chests");
-        var slots = Enumerable.Range(0, 3).Select(i => Build<ChestWidget>("Slot" + i, inventory.transform)).ToArray();
-        foreach (var slot in slots)
-        {
-            Get<Component>(slot, "_arenaText").gameObject.AddComponent<TextMeshProUGUI>();
-            Set(Get<Component>(slot, "_arenaText"), "_key", "Arena {0}");
-        }
-        Set(inventory, "_slots", slots);
-        _container.InjectGameObject(inventory.gameObject);
-        inventory.gameObject.SetActive(true);
-        inventory.Initialize();
-        inventory.Refresh();
+        var slots = Slots(inventory);
         Assert.Equal(new[] { SlotState.occupied, SlotState.occupied, SlotState.free }, slots.Select(slot => slot.State));
         Assert.True(Active(slots[0], "_blockedGameObject") && Active(slots[2], "_empytState") && slots[2].IsFree);
         Assert.Equal(("1h 0m", "Arena 1"), (Text(slots[0], "_blockedTimeText"), Get<Component>(slots[0], "_arenaText").GetComponent<TextMeshProUGUI>().text));
 
         Click(slots[0], "_chestButton");
-        var finish = _player.Chests["CHEST_1"].FinishOpen;
-        Assert.NotNull(finish);
+        Assert.NotNull(_player.Chests["CHEST_1"].FinishOpen);
         Assert.Single(_events.OfType<ChestEvent>());
-        var data = _dynamic.GetPlayerChest("0");
-        data.isOpening = true;
-        data.finishOpenTime = DateTimeOffset.FromUnixTimeSeconds(finish.Value).UtcDateTime;
-        inventory.Refresh();
         Assert.Equal(SlotState.unlocking, slots[0].State);
         Assert.Equal(("59m 59s", "36"), (Text(slots[0], "_timerLabelOpening"), Text(slots[0], "_gemsText")));
         EngineLoop.Step(1);
@@ -107,7 +92,7 @@ public class ChestGachaTests : IDisposable
         Assert.Equal("70", Text(_gacha.GetComponentInChildren<ResourceGachaPrizeWidget>(), "_amountLabel"));
 
         // The client believes the second chest is ready; the server refuses to open it.
-        data = _dynamic.GetPlayerChest("1");
+        var data = _dynamic.GetPlayerChest("1");
         data.isOpening = true;
         data.finishOpenTime = DateTime.UtcNow.AddDays(-1);
         inventory.Refresh();
@@ -116,6 +101,42 @@ public class ChestGachaTests : IDisposable
         Assert.False(_menus.GetComponentInChildren<LoadingScreen>(true).IsShown);
         Assert.True(Active(slots[1], "_readyToOpenObjectParent"));
         Assert.True(_player.Chests.ContainsKey("CHEST_2") && _dynamic.GetPlayerChest("1") != null);
+    }
+
+    [Fact]
+    public void TheMainMenusTestChestFillsASlotAndAPaidOpenLeavesTheServersGems()
+    {
+        _container.Resolve<UserController>().SetResourceAmount("gems", _player.Resources["gems"] = 120);
+        _menus.ShowMainBar("HOME");
+        Step(3f); // the bar shows the gain
+        var main = Menu<MainMenu>(_menus);
+        var slots = Slots(Get<ChestInventoryWidget>(main, "_chestInventoryWidget"));
+        main.GenerateTestChest();
+        Assert.Equal(new[] { SlotState.occupied, SlotState.occupied, SlotState.free }, slots.Select(slot => slot.State));
+
+        Click(slots[0], "_chestButton");
+        Click(slots[0], "_chestButton");
+        Assert.Equal("36", Text(Get<ResourceLabelWidget>(_menus.GetMenuNow<ConfirmationPopup>("ConfirmationPopup"), "ResourcesInfoObj"), "_amountLabel"));
+        _menus.GetMenuNow<ConfirmationPopup>("ConfirmationPopup").OnAcceptButtonClick();
+        Assert.Equal((84, "84"), (_player.Resources["gems"], Text(Menu<MainBar>(_menus), "_gemsLabel")));
+        Assert.Equal(SlotState.free, slots[0].State);
+    }
+
+    /// <summary>Three chest slots in the inventory widget, as the main menu's prefab holds them, showing the player's chests.</summary>
+    private ChestWidget[] Slots(ChestInventoryWidget inventory)
+    {
+        var slots = Enumerable.Range(0, 3).Select(i => Build<ChestWidget>("Slot" + i, inventory.transform)).ToArray();
+        foreach (var slot in slots)
+        {
+            Get<Component>(slot, "_arenaText").gameObject.AddComponent<TextMeshProUGUI>();
+            Set(Get<Component>(slot, "_arenaText"), "_key", "Arena {0}");
+        }
+        Set(inventory, "_slots", slots);
+        _container.InjectGameObject(inventory.gameObject);
+        inventory.gameObject.SetActive(true);
+        inventory.Initialize();
+        inventory.Refresh();
+        return slots;
     }
 
     [Fact]

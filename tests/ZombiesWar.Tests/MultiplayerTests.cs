@@ -63,6 +63,28 @@ namespace ZombiesWar.Tests
         }
 
         [Fact]
+        public void TheStreakTheServerAnswersAfterWinsPicksTheBot()
+        {
+            using (var scene = new BattleScene())
+            {
+                var calls = scene.Container.Resolve<CallFactory>();
+                for (var win = 0; win < 3; win++)
+                {
+                    var start = calls.Create<CallBattleStartSolo>();
+                    start.Elo = 1000;
+                    start.Call();
+                    var end = calls.Create<CallBattleEndSolo>();
+                    end.victory = "true";
+                    end.Call();
+                }
+
+                Assert.Equal(3, scene.Container.ResolveId<ZombiesWarUserModel>("localplayer").streak);
+                scene.PrepareBot();
+                Assert.Equal("BOT_VETERAN", scene.Data.SelectedBot);
+            }
+        }
+
+        [Fact]
         public void TheHandshakeBroadcastsItsStepsAndTimesOut()
         {
             using (var scene = new BattleScene())

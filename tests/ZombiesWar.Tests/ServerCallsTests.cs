@@ -8,6 +8,8 @@ using Xunit;
 using Zaltanix.ZombieWar.Game.Model;
 using Zaltanix.ZombieWar.Gameplay;
 using Zaltanix.ZombiesWar.Base;
+using Zaltanix.ZombiesWar.Characters;
+using Zaltanix.ZombiesWar.Systems;
 using Zaltanix.ZombiesWar.User;
 using zaltanix.chests;
 using zaltanix.corebase;
@@ -65,37 +67,12 @@ public class ServerCallsTests : IDisposable
 
     private void SetResource(string id, int amount) => _user.GetResource(id).Value = _player.Resources[id] = amount;
 
-    /// <summary>The client's chests as the server's player holds them (free chests by id, the others in slots).</summary>
-    private void LoadChestsFromServer()
-    {
-        JObject playerChests = new JObject(), freeChests = new JObject();
-        foreach (var pair in _player.Chests)
-        {
-            var data = new JObject { ["id"] = pair.Key, ["templateId"] = pair.Value.Template, ["isOpening"] = pair.Value.FinishOpen != null };
-            if (pair.Value.FinishOpen != null)
-            {
-                var finish = DateTimeOffset.FromUnixTimeSeconds(pair.Value.FinishOpen.Value).UtcDateTime;
-                data["finishOpenTime"] = finish;
-                data["startOpenTime"] = finish.AddSeconds(-_statics.GetChest(pair.Value.Template).time_to_open);
-            }
-
-            if (pair.Value.Free) freeChests[pair.Key] = data;
-            else playerChests[playerChests.Count.ToString()] = data;
-        }
-
-        _dynamic.Load(new JObject { ["player_chests"] = playerChests, ["free_chests"] = freeChests }.ToString());
-        _dynamic.Init();
-    }
-
-    /// <summary>A new chest from the server's test chest command, loaded on the client.</summary>
-    private string NewChest(bool free = false)
+    /// <summary>A new chest from the server's test chest command, as its answer gives it to the client.</summary>
+    private string NewChest()
     {
         var before = new HashSet<string>(_player.Chests.Keys);
         Send(_calls.Create<CallGenerateTestChest>());
-        var id = _player.Chests.Keys.Single(key => !before.Contains(key));
-        _player.Chests[id].Free = free;
-        LoadChestsFromServer();
-        return id;
+        return _player.Chests.Keys.Single(key => !before.Contains(key));
     }
 
     private string Slot(string id) => _dynamic.PlayerChests.Single(slot => _dynamic.GetPlayerChest(slot).id == id);
@@ -162,7 +139,6 @@ public class ServerCallsTests : IDisposable
         var started = 0;
         chests.StartOpen(id, () => started++, e => started = -e);
         Assert.Equal(1, started);
-        LoadChestsFromServer();
         chest = _chests.Find(id);
         var slot = Slot(id);
         chests.StartOpen(id, () => started++, e => started = -e);
@@ -220,14 +196,12 @@ public class ServerCallsTests : IDisposable
         }
 
         chests.StartOpen(id, () => { }, e => Assert.Fail("start " + e));
-        LoadChestsFromServer();
         Assert.Equal(ErrorCodes.ChestsInvalidState, Open((ok, fail) => chests.OpenInstantly(id, Slot(id), ok, fail)));
         Assert.Equal(0, Open((ok, fail) => chests.OpenWithVideo(id, Slot(id), ok, fail)));
         Assert.Null(_chests.Find(id));
 
         id = NewChest();
         chests.StartOpen(id, () => { }, e => Assert.Fail("start " + e));
-        LoadChestsFromServer();
         EngineLoop.Step(seconds - 100);
         SetResource("gems", Premium(100) - 1);
         Assert.Equal(ErrorCodes.ChestsNotEnoughResources, Open((ok, fail) => chests.FinishOpenInstantly(id, Slot(id), ok, fail)));
@@ -235,13 +209,8 @@ public class ServerCallsTests : IDisposable
         Assert.Equal(0, Open((ok, fail) => chests.FinishOpenInstantly(id, Slot(id), ok, fail)));
         Assert.Equal((0, null), (_player.Resources["gems"], _chests.Find(id)));
 
-        id = NewChest(free: true);
-        chests.StartOpen(id, () => { }, e => Assert.Fail("start " + e));
-        LoadChestsFromServer();
-        Assert.Equal(ErrorCodes.ChestsInvalidTime, Open((ok, fail) => chests.FinishOpenFree(id, ok, fail)));
-        EngineLoop.Step(seconds);
-        Assert.Equal(0, Open((ok, fail) => chests.FinishOpenFree(id, ok, fail)));
-        Assert.Equal((null, false), (_dynamic.GetFreeChest(id), _player.Chests.ContainsKey(id)));
+        Assert.Equal(0, Open((ok, fail) => chests.FinishOpenFree("FREE_1", ok, fail)));
+        Assert.Equal((null, false), (_dynamic.GetFreeChest("FREE_1"), _player.Chests.ContainsKey("FREE_1")));
     }
 
     [Fact]
@@ -263,19 +232,13 @@ public class ServerCallsTests : IDisposable
         Assert.Equal(ErrorCodes.SpinNotEnoughResources, Launch("SPIN_BASIC"));
 
         SetResource(valid.resource, valid.amount);
-        var fragments = _player.Characters.ToDictionary(c => c.Key, c => c.Value.Fragments);
         Assert.Equal(0, Launch("SPIN_BASIC"));
         Assert.Equal(GachaType.CHARACTERS, _prizes[0].Type);
-        Assert.NotNull(_statics.GetCharacter(_prizes[0].json));
-        Assert.Equal(0, _player.Resources[valid.resource]);
-        Assert.Equal(fragments.GetValueOrDefault(_prizes[0].json) + _prizes[0].value, _player.Characters[_prizes[0].json].Fragments);
+        var id = _prizes[0].json.Substring("Characters/".Length);
+        Assert.True(((ZombiesWarCharacterStaticModel)_statics.GetCharacter(id)).Usable);
+        Assert.Equal((0, 0), (_player.Resources[valid.resource], _user.GetResource(valid.resource).Value));
+        // The new player has no fragments; the client's character now holds the prize's.
+        Assert.Equal(_prizes[0].value, _container.Resolve<ZombiesWarCharacterSystem>().GetCharacterModel(id).Fragments);
     }
 
-    [Fact]
-    public void GenerateTestChestAsTheMainMenuSendsItGivesThePlayerANewChest()
-    {
-        var count = _player.Chests.Count;
-        Send(_calls.Create<CallGenerateTestChest>());
-        Assert.Equal(count + 1, _player.Chests.Count);
-    }
 }

@@ -97,7 +97,6 @@ namespace Zaltanix.ZombiesWar
 
             var dynamicModel = Container.ResolveId<ZombiesWarGameDynamicModel>(LocalPlayer);
             dynamicModel.Load(Data("NewPlayerData"));
-            dynamicModel.Init();
             Container.Bind(typeof(ChestWarehouse), typeof(IWarehouse<ChestModel>)).FromInstance(dynamicModel.ChestWarehouse);
         }
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Runtime.Serialization;
 using Zaltanix.Assets.Game.Scripts.Factory.Character;
 using zaltanix.buildings;
 using zaltanix.corebase;
@@ -126,6 +127,15 @@ namespace Zaltanix.ZombiesWar.Base
 			RefreshWarehouses();
 		}
 		
+		/// <summary>
+		/// Server data that lands in this model (a load, or a call's answer) rebuilds the warehouses.
+		/// </summary>
+		[OnDeserialized]
+		private void OnDataChanged(StreamingContext context)
+		{
+			Init();
+		}
+
 		/// <summary>
 		/// Sums the quantities of every item with this template; returns 0 when none match.
 		/// </summary>

@@ -2,7 +2,6 @@ using System;
 using Zaltanix.ZombiesWar.Characters;
 using System.Collections.Generic;
 using System.Linq;
-using zaltanix.corebase.user;
 using zaltanix.coreserver.calls;
 using Zaltanix.ZombieWar.Game.Model;
 using Zaltanix.ZombieWar.Model.Characters;
@@ -22,7 +21,6 @@ namespace Zaltanix.ZombiesWar.Systems
         [Inject(Id = "localplayer")] private ZombiesWarGameDynamicModel _gameDynamicModel;
         [Inject] private ZombieWarGameStaticModel _gameStaticModel;
         [Inject] private CallFactory _callFactory;
-        [Inject] private UserController _userController;
 
         /// <summary>Null when the player does not own the character.</summary>
         public ZombiesWarCharacterModel GetCharacterModel(string characterId)
@@ -73,7 +71,7 @@ namespace Zaltanix.ZombiesWar.Systems
 
         /// <summary>
         /// Asks the server to level the character up; on success the character takes the new level
-        /// and the user the gold left before onDone(call, true) runs.
+        /// (the call's answer has set the user's resources) before onDone(call, true) runs.
         /// </summary>
         public void LevelUp(string characterId, Action<CallBase, bool> onDone)
         {
@@ -82,7 +80,6 @@ namespace Zaltanix.ZombiesWar.Systems
             call.Call(request =>
             {
                 GetCharacterModel(characterId).LevelUp(call.level);
-                _userController.SetResourceAmount("gold", call.gold);
                 onDone(request, true);
             }, request => onDone(request, false));
         }

@@ -429,6 +429,7 @@ namespace Zaltanix.ZombiesWar.Ui.Menus
 			call.Call(
 				delegate(CallBase callObject) {
 					Debug.Log ("Test call went right");
+					RefreshChestInventoryWidget();
 				},
 				delegate(CallBase callObject) {
 					Debug.Log ("Test call went wrong");
