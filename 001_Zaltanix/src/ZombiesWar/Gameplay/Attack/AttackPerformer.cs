@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Zaltanix.ZombiesWar.Model.Battle;
 using UnityEngine;
 
 namespace Zaltanix.ZombiesWar.Gameplay.Attack
@@ -10,7 +9,6 @@ namespace Zaltanix.ZombiesWar.Gameplay.Attack
     /// </summary>
     public class AttackPerformer : MonoBehaviour, IAttackPerformer
     {
-        [SerializeField] private EDamageType _damageType = EDamageType.Melee;
         [SerializeField] private float _hitDelay;
 
         private readonly List<(CharacterGameplayController Target, float Damage, float Delay)> _pending =
@@ -48,7 +46,7 @@ namespace Zaltanix.ZombiesWar.Gameplay.Attack
         private void Hit(CharacterGameplayController target, float damage)
         {
             // A target freed or killed meanwhile ignores the hit (ApplyDamage checks).
-            target.ApplyDamage(Owner.View, damage, _damageType);
+            target.ApplyDamage(Owner.View, damage, Owner.Model.Template.DamageType);
         }
 
         public void Dispose()
