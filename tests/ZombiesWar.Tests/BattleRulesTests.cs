@@ -6,6 +6,7 @@ using Zaltanix.Messaging;
 using Zaltanix.ZombiesWar.Gameplay.Health.Events;
 using Zaltanix.ZombiesWar.Model;
 using Zaltanix.ZombiesWar.Model.Battle;
+using Zaltanix.ZombiesWar.Model.Battle.Events;
 using Zaltanix.ZombiesWar.PlayMaker.Actions;
 using ZombiesWar.Example;
 
@@ -45,6 +46,44 @@ namespace ZombiesWar.Tests
                 scene.Run(0.3f);
                 Assert.Equal(80f - 11.05f, target.Model.Hp, 3);
                 Assert.Equal(EDamageType.Ranged, hits.Cast<EntityDamagedEvent>().Single().Type);
+            }
+        }
+
+        [Fact]
+        public void APlayedCardHoldsItsWaterAndItsSlotUntilItsUnitArrives()
+        {
+            using (var scene = Started("RAPPER", "ZOMBIE"))
+            {
+                var battle = scene.Battle;
+                battle.Resources.SpendWater(2);
+                Assert.True(scene.Hand[0].Play(new Vector3(0, 0, -6)));
+                Assert.False(scene.Hand[0].Play(new Vector3(0, 0, -6)));
+                Assert.False(scene.Hand[1].Play(new Vector3(0, 0, -6)));
+                scene.Run(BattleScene.Frame);
+                Assert.False(scene.Hand[1].CanvasGroup.interactable);
+
+                scene.Run(0.3f);
+                Assert.Equal(1f, battle.Resources.Water, 3);
+                Assert.Equal("RAPPER", scene.Events.OfType<CharacterDeployedEvent>().Single(e => e.HasToConsumeResources).Character.Model.TemplateId);
+                Assert.NotEqual("RAPPER", scene.Hand[0].Card.id);
+                Assert.Equal("ZOMBIE", scene.Hand[1].Card.id);
+            }
+        }
+
+        [Fact]
+        public void APlayerSideHordeTakesNoWaterAndLeavesTheHand()
+        {
+            using (var scene = Started("ZOMBIE"))
+            {
+                var battle = scene.Battle;
+                var water = battle.Resources.Water;
+                var hand = battle.Deck.CardsInHand.ToList();
+                int before = scene.Events.Count;
+                scene.Act(new SpawnHorde { Character = "ZOMBIE", Level = 0, Amount = 3, Position = new Vector3(0, 0, -5), Radius = 1, IsEnemy = false });
+                scene.Run(0.4f);
+                Assert.Equal(3, scene.Events.Skip(before).OfType<CharacterDeployedEvent>().Count(e => e.Character.Model.Faction == battle.PlayerFaction));
+                Assert.Equal(water, battle.Resources.Water);
+                Assert.Equal(hand, battle.Deck.CardsInHand);
             }
         }
     }

@@ -44,12 +44,13 @@ namespace Zaltanix.ZombiesWar.Controllers
         }
 
         /// <summary>
-        /// flip and isVanguard are sent for the unit's looks; the spawn itself is a card deploy.
+        /// flip and isVanguard are sent for the unit's looks. A card play's spawn takes its water and
+        /// its card from the hand when it arrives; any other spawn (a horde) takes neither.
         /// </summary>
         [PunRPC]
-        public void RPCSpawnCharacter(int guid, int factionId, string templateId, int level, Vector3 position, Vector3 direction, Vector3 to, double time, bool flip, bool isVanguard)
+        public void RPCSpawnCharacter(int guid, int factionId, string templateId, int level, Vector3 position, Vector3 direction, Vector3 to, double time, bool flip, bool isVanguard, bool isCardPlay)
         {
-            Schedule(time, () => _battleController.SpawnCharacter(guid, factionId, templateId, level, position, direction, to));
+            Schedule(time, () => _battleController.SpawnCharacter(guid, factionId, templateId, level, position, direction, to, isCardPlay, isCardPlay));
         }
 
         [PunRPC]

@@ -28,6 +28,8 @@ namespace Zaltanix.ZombiesWar.Controllers.Battle
         private BattleData _battleData;
         private ZombiesWarUserModel _player;
         private readonly Queue<ZombiesWarCharacterStaticModel> _drawPile = new Queue<ZombiesWarCharacterStaticModel>();
+        // Played cards whose spawn has not billed them yet: their water and their slots are held.
+        private readonly List<ZombiesWarCharacterStaticModel> _held = new List<ZombiesWarCharacterStaticModel>();
 
         [Inject]
         public void InjectDependencies(BattleController battle, BattleData battleData, [Inject(Id = "localplayer")] ZombiesWarUserModel player)
@@ -52,6 +54,7 @@ namespace Zaltanix.ZombiesWar.Controllers.Battle
         {
             Deck = new DeckModel(_battleData.IsDeckForced ? _battleData.ForcedDeck : _player.CurrentSquad);
             _drawPile.Clear();
+            _held.Clear();
             foreach (var slot in _slots)
             {
                 slot.Bind(this, null);
@@ -106,6 +109,7 @@ namespace Zaltanix.ZombiesWar.Controllers.Battle
 
         public void RemoveCardFromHand(ZombiesWarCharacterStaticModel card)
         {
+            _held.Remove(card);
             var slot = _slots.FirstOrDefault(s => s.Card != null && s.Card == card);
             if (slot == null)
             {
@@ -141,22 +145,24 @@ namespace Zaltanix.ZombiesWar.Controllers.Battle
         {
             foreach (var slot in _slots)
             {
-                slot.Refresh(slot.Card != null && _battle.Resources.HasWater(slot.Card.WaterCost));
+                slot.Refresh(CanPlay(slot.Card));
             }
         }
 
         /// <summary>
         /// The player's drop of a card: refused while the battle is paused or not running, on a
-        /// locked or empty slot, or without enough water. The card plays at the player's level.
+        /// locked or empty slot, on a card still held, or without its water over what the held cards
+        /// will take. The card plays at the player's level and is held until its spawn or cast bills it.
         /// </summary>
         internal bool PlayCard(CardWidget slot, Vector3 position)
         {
             var card = slot.Card;
-            if (!_battle.IsPlaying || _battle.IsPaused || card == null || slot.IsLocked || !_battle.Resources.HasWater(card.WaterCost))
+            if (!_battle.IsPlaying || _battle.IsPaused || slot.IsLocked || !CanPlay(card))
             {
                 return false;
             }
 
+            _held.Add(card);
             var instance = _battle.Characters.FindInstance(card.id);
             Deploy(_battle.PlayerFaction, card, instance != null ? instance.level : 0, position);
             _battle.MessageBus.Notify<CardWidget.CardPlayedEvent>(new CardWidget.CardPlayedEvent(card, position));
@@ -180,7 +186,21 @@ namespace Zaltanix.ZombiesWar.Controllers.Battle
             }
 
             _battle.Network.photonView.RPC("RPCSpawnCharacter", PhotonTargets.All, guid, faction.Id, card.id, level, position,
-                (target - position).normalized, target, _battle.Network.NextSafeTime, false, false);
+                (target - position).normalized, target, _battle.Network.NextSafeTime, false, false, true);
+        }
+
+        private bool CanPlay(ZombiesWarCharacterStaticModel card)
+        {
+            if (card == null || _held.Contains(card))
+            {
+                return false;
+            }
+            float heldWater = 0;
+            foreach (var held in _held)
+            {
+                heldWater += held.WaterCost;
+            }
+            return _battle.Resources.HasWater(heldWater + card.WaterCost);
         }
     }
 }

@@ -53,7 +53,8 @@ namespace Zaltanix.ZombiesWar.PlayMaker.Actions {
                     receiverMainVehiclePosition,
                     spawnTime,
                     flip,
-                    isVangedCharacter
+                    isVangedCharacter,
+                    false
                 );
             }
 
