@@ -102,8 +102,8 @@ namespace ZombiesWar.Tests
 
                 // The enemy's deploys cost the player nothing.
                 var network = battle.Network;
-                network.photonView.RPC("RPCSpawnCharacter", PhotonTargets.All, 2500, battle.EnemyFaction.Id, "ROCKER", 0,
-                    new Vector3(0, 0, 6), new Vector3(0, 0, -1), new Vector3(0, 0, -16), network.NextSafeTime, false, false, true);
+                network.photonView.RPC("RPCDeployCard", PhotonTargets.All, 2500, battle.EnemyFaction.Id, "ROCKER", 0,
+                    new Vector3(0, 0, 6), new Vector3(0, 0, -1), new Vector3(0, 0, -16), network.NextSafeTime);
                 scene.Run(0.3f);
                 Assert.Equal(4f, battle.Resources.Water, 3);
                 Assert.False(scene.Events.OfType<CharacterDeployedEvent>().Last().HasToConsumeResources);

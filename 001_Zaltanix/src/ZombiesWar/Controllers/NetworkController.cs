@@ -44,13 +44,22 @@ namespace Zaltanix.ZombiesWar.Controllers
         }
 
         /// <summary>
-        /// flip and isVanguard are sent for the unit's looks. A card play's spawn takes its water and
-        /// its card from the hand when it arrives; any other spawn (a horde) takes neither.
+        /// A spawn that is no card play (a horde): it takes no water and leaves the hand. flip and
+        /// isVanguard are sent for the unit's looks.
         /// </summary>
         [PunRPC]
-        public void RPCSpawnCharacter(int guid, int factionId, string templateId, int level, Vector3 position, Vector3 direction, Vector3 to, double time, bool flip, bool isVanguard, bool isCardPlay)
+        public void RPCSpawnCharacter(int guid, int factionId, string templateId, int level, Vector3 position, Vector3 direction, Vector3 to, double time, bool flip, bool isVanguard)
         {
-            Schedule(time, () => _battleController.SpawnCharacter(guid, factionId, templateId, level, position, direction, to, isCardPlay, isCardPlay));
+            Schedule(time, () => _battleController.SpawnCharacter(guid, factionId, templateId, level, position, direction, to, false, false));
+        }
+
+        /// <summary>
+        /// A card played from the hand: its spawn takes its water and its card when it arrives.
+        /// </summary>
+        [PunRPC]
+        public void RPCDeployCard(int guid, int factionId, string templateId, int level, Vector3 position, Vector3 direction, Vector3 to, double time)
+        {
+            Schedule(time, () => _battleController.SpawnCharacter(guid, factionId, templateId, level, position, direction, to));
         }
 
         [PunRPC]

@@ -185,8 +185,8 @@ namespace Zaltanix.ZombiesWar.Controllers.Battle
                 return;
             }
 
-            _battle.Network.photonView.RPC("RPCSpawnCharacter", PhotonTargets.All, guid, faction.Id, card.id, level, position,
-                (target - position).normalized, target, _battle.Network.NextSafeTime, false, false, true);
+            _battle.Network.photonView.RPC("RPCDeployCard", PhotonTargets.All, guid, faction.Id, card.id, level, position,
+                (target - position).normalized, target, _battle.Network.NextSafeTime);
         }
 
         private bool CanPlay(ZombiesWarCharacterStaticModel card)

@@ -53,8 +53,7 @@ namespace Zaltanix.ZombiesWar.PlayMaker.Actions {
                     receiverMainVehiclePosition,
                     spawnTime,
                     flip,
-                    isVangedCharacter,
-                    false
+                    isVangedCharacter
                 );
             }
 
