@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using GameServer;
-using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
 using Zaltanix.ZombieWar.Game.Model;

@@ -195,6 +195,7 @@ namespace Zaltanix.ZombiesWar.Controllers.Battle
             {
                 return false;
             }
+
             float heldWater = 0;
             foreach (var held in _held)
             {
