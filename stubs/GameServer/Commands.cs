@@ -154,7 +154,7 @@ namespace GameServer
             p.Streak = score == 1 ? Math.Max(p.Streak, 0) + 1 : score == 0 ? Math.Min(p.Streak, 0) - 1 : 0;
             p.BattleToken = null;
             var gold = score == 1 ? 30 : score > 0 ? 10 : 0;
-            return new { eloDelta, battleEndGacha = gold > 0 ? new[] { Give(p, "gold", gold) } : new Prize[0], player = new { elo = p.Elo, streak = p.Streak } };
+            return new { eloDelta, battleEndGacha = gold > 0 ? new[] { Give(p, "gold", gold) } : new Prize[0], player = new { elo = p.Elo, streak = p.Streak, resources = p.Resources } };
         }
 
         /// <summary>Premium for a time, rounded up, at the premium_rate of the "time" resource.</summary>

@@ -103,6 +103,7 @@ public class ServerCallsTests : IDisposable
         Assert.Equal(16, end.eloDelta);
         Assert.Equal(("gold", 30), (end.battleEndGacha[0].json, end.battleEndGacha[0].value));
         Assert.Equal((1016, 1016, gold + 30), (_player.Elo, _user.elo.Value, _player.Resources["gold"]));
+        Assert.Equal(_player.Resources["gold"], _user.GetResource("gold").Value);
 
         var rival = _server.AddPlayer();
         rival.Elo = 1416;
