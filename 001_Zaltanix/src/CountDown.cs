@@ -27,6 +27,8 @@ public class CountDown : MonoBehaviour {
         this.duration = duration;
         // Copies the duration so ticking does not change the stored maximum.
         timeLeft = new TimeSpan(duration.Ticks);
+        // A restart with the same callback keeps it registered once.
+        RemoveOnTickListener(OnTickCallback);
         AddOnTickListener(OnTickCallback);
 
         if (OnEndCallback != null)
@@ -111,11 +113,12 @@ public class CountDown : MonoBehaviour {
     }
 
     /// <summary>
-    /// Only clears the flag; timeLeft is not restored, so call Init to restart from the full
-    /// duration.
+    /// Stops ticking and clears the flag; timeLeft is not restored, so call Init to restart from
+    /// the full duration.
     /// </summary>
     public void Reset()
     {
+        StopAllCoroutines();
         started = false;
     }
 

@@ -6,6 +6,14 @@ namespace UnityEngine
     {
         private string _state = "";
 
+        public float speed { get; set; } = 1;
+
+        // An animator enabled again starts over from its default state.
+        internal override void OnEnabledChanged()
+        {
+            if (enabled) _state = "";
+        }
+
         public void SetFloat(string name, float value) { }
         public void SetTrigger(string name) => _state = name;
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo(layerIndex == 0 ? _state : "");

@@ -13,11 +13,16 @@ namespace UnityEngine
             {
                 if (m_Enabled == value) return;
                 m_Enabled = value;
+                OnEnabledChanged();
                 if (this is MonoBehaviour mb && gameObject.activeInHierarchy && mb.Awoken)
                 {
                     mb.Call(value ? "OnEnable" : "OnDisable");
                 }
             }
+        }
+
+        internal virtual void OnEnabledChanged()
+        {
         }
 
         public bool isActiveAndEnabled => m_Enabled && gameObject != null && gameObject.activeInHierarchy;

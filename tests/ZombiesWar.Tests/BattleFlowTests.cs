@@ -67,12 +67,17 @@ namespace ZombiesWar.Tests
                 Assert.Equal(179f, battle.RemainingTime, 3);
                 Assert.Equal("2:59", GameObject.Find("Time").GetComponent<Text>().text);
 
+                // A paused unit's animator holds its state and goes on from it.
+                var attacker = battle.Characters.First();
+                attacker.GetComponent<Animator>().SetTrigger("Attack");
                 scene.Act(new PauseBattle());
                 scene.Run(1f);
                 Assert.Equal(179f, battle.RemainingTime, 3);
-                Assert.All(battle.Characters, unit => Assert.False(unit.GetComponent<Animator>().enabled));
+                Assert.All(battle.Characters, unit => Assert.Equal(0f, unit.GetComponent<Animator>().speed));
                 scene.Act(new ResumeBattle());
-                Assert.All(battle.Characters, unit => Assert.True(unit.GetComponent<Animator>().enabled));
+                Assert.All(battle.Characters, unit => Assert.Equal(1f, unit.GetComponent<Animator>().speed));
+                Assert.True(attacker.View.CheckCurrentAnimatorState("Attack"));
+                Assert.True(battle.BattleMenu.IsInitialized);
             }
         }
 

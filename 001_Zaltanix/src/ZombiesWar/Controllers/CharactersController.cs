@@ -191,6 +191,11 @@ namespace Zaltanix.ZombiesWar.Controllers
             // The bar goes to the local player's camera for every non-remote faction, including
             // local AI; only remote factions, or a missing player faction, use their own camera.
             HealthBar healthbarInstance = this.GetNewHealthBar();
+            if (healthbarInstance == null)
+            {
+                _charactersPool.Free(gameObject);
+                return null;
+            }
             healthbarInstance.Hide();
             if (!faction.IsRemote && _battleController.PlayerFaction != null)
             {
@@ -223,14 +228,13 @@ namespace Zaltanix.ZombiesWar.Controllers
         #region KILL CHARACTERS
 
         /// <summary>
-        /// Unknown ids are ignored; calling twice for the same id queues it twice and schedules a
-        /// second free of the same objects.
+        /// Unknown ids and ids already queued for removal are ignored, so a unit is freed once.
         /// </summary>
         public void KillCharacter(int charId)
         {
             CharacterGameplayController character = FindCharacterController(charId);
 
-            if (character == null)
+            if (character == null || _charactersToRemove.Contains(charId))
             {
                 return;
             }            
@@ -282,7 +286,7 @@ namespace Zaltanix.ZombiesWar.Controllers
         #region CREATE WIGETS
 
         /// <summary>
-        /// Returns null when the pool is empty; Spawn then dereferences it with no check.
+        /// Returns null when the pool has nothing to give; Spawn then gives the character back.
         /// </summary>
         private HealthBar GetNewHealthBar()
         {
@@ -356,14 +360,14 @@ namespace Zaltanix.ZombiesWar.Controllers
         #region RELATION_CHECK
 
         /// <summary>
-        /// True for any non-remote faction, so local AI units also count here; IsLocalAiCharacter
-        /// narrows that to non-player factions.
+        /// True for the local player's own units; IsLocalAiCharacter covers the other non-remote
+        /// factions.
         /// </summary>
         public bool IsLocalPlayerCharacter(int guid)
         {
             var character = FindCharacterController(guid);
             if (character == null) return false;
-            return (!character.Model.Faction.IsRemote || character.Model.Faction == _battleController.PlayerFaction);
+            return (!character.Model.Faction.IsRemote && character.Model.Faction == _battleController.PlayerFaction);
         }
 
         public bool IsLocalAiCharacter(int guid)

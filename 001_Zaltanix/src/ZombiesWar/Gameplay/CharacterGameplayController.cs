@@ -144,10 +144,14 @@ namespace Zaltanix.ZombiesWar.Gameplay
             var currentPosition = currentSegment.GetPositionAt(networkTime);
 
 
-            var destiny = currentSegment.End - transform.position;
-            // The unit steps toward the segment end at its velocity. For example, speed 3 at a
-            // frame time of 0.02 s moves it 0.06 units.
-            transform.position += destiny.normalized * deltaTime * Model.Velocity;
+            var destiny = currentSegment.End - currentPosition;
+            // The unit stands where its segment puts it at this network time; at the segment end
+            // it keeps its heading.
+            transform.position = currentPosition;
+            if (destiny == Vector3.zero)
+            {
+                return;
+            }
 
             var rotation = Quaternion.LookRotation(destiny);
             // Rotation eases toward the heading. At 60 fps the factor is 12 × 0.0167 ≈ 0.2 per
@@ -263,6 +267,8 @@ namespace Zaltanix.ZombiesWar.Gameplay
                 return;
             }
 
+            amount = PreHealDamage(amount);
+
             // Hp stays within 0 and MaxHp, but the view and the event get the requested amount.
             // With Hp 90, max 100 and a heal of 30, Hp becomes 100 while 30 is shown.
             Model.Hp = Mathf.Clamp(Model.Hp + amount, 0, Model.MaxHp);
@@ -272,6 +278,8 @@ namespace Zaltanix.ZombiesWar.Gameplay
             MessageBus.Notify(new EntityHealedEvent(View, source, amount));
 
             BattleController.VisualEffects.ShowHealNumber(this, amount);
+
+            PosHealDamage(amount);
         }
 
         protected virtual float PreHealDamage(float amount)
@@ -415,7 +423,7 @@ namespace Zaltanix.ZombiesWar.Gameplay
             PreDispose();
             
             View.Dispose();
-            AI.Dispose();
+            if (AI != null) AI.Dispose();
             Model = null;
         }
 

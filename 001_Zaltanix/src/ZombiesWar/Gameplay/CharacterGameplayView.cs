@@ -172,9 +172,8 @@ namespace Zaltanix.ZombiesWar.Gameplay
 
         public void Spawn()
         {
-            // Assumes at least one spawn sound; unlike the damage and death sounds, there is no
-            // length check here.
-            _audioSystem.Play(_spawnSounds.Random());
+            if (_spawnSounds.Length > 0)
+                _audioSystem.Play(_spawnSounds.Random());
         }
 
         [Inject]
@@ -328,9 +327,8 @@ namespace Zaltanix.ZombiesWar.Gameplay
             if (animator == null)
                 return;
 
-            // Disabling the animator freezes the pose in place; Resume continues from the same
-            // frame.
-            animator.enabled = false;
+            // A stopped animator holds its pose and state; Resume continues from the same frame.
+            animator.speed = 0;
         }
 
         public void Resume()
@@ -338,7 +336,7 @@ namespace Zaltanix.ZombiesWar.Gameplay
             if (animator == null)
                 return;
 
-            animator.enabled = true;
+            animator.speed = 1;
         }
 
         #endregion Modifiers

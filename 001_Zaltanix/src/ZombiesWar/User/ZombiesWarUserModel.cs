@@ -8,7 +8,7 @@ namespace Zaltanix.ZombiesWar.User
     /// </summary>
     public class ZombiesWarUserModel : UserModel
     {
-        internal int CurrentSquadIndex;
+        [JsonProperty] internal int CurrentSquadIndex;
         
         /// <summary>
         /// The inner arrays start as null until they are set or deserialized.

@@ -106,16 +106,14 @@ namespace zaltanix.coreserver.gachas
 
 			iconsGrid.GetComponent<GridLayoutGroup>().transform.DetachChildren();
 
-			// The list is not cleared, so later closes call Destroy again on already destroyed
-			// icons.
 			foreach (var icon in iconsCreated)
 			{
 				Destroy(icon);
 			}
+			iconsCreated.Clear();
 
-			// Handlers run once then are cleared; calling OnClose twice without OnShow throws on a
-			// null delegate.
-			onCloseEvent();
+			// Handlers run once then are cleared; a second close without OnShow runs none.
+			onCloseEvent?.Invoke();
 			onCloseEvent = null;
 		}
 

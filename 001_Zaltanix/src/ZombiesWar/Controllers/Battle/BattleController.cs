@@ -484,15 +484,15 @@ namespace Zaltanix.ZombiesWar.Controllers.Battle
                             break;
                     }
 
-                    // The end menu opens only from the success callback. On error only a log line
-                    // is written.
+                    // The end menu opens from the success callback. On error the battle leaves
+                    // through the end menu's exit, as it does without a result.
                     call.Call(
                         rq =>
                         {
                             Debug.Log("Battle Ended correctly");
                             ShowEndBattleMenu(call);
                         },
-                        rq => { Debug.Log("Error on battle end"); });
+                        rq => { Debug.Log("Error on battle end"); FinishWithoutResult(); });
 
                 }
                 else
@@ -525,7 +525,7 @@ namespace Zaltanix.ZombiesWar.Controllers.Battle
                         Debug.Log("Battle Ended correctly");
                         ShowEndBattleMenu(call);
                     },
-                rq => { Debug.Log("Error on battle end"); });
+                rq => { Debug.Log("Error on battle end"); FinishWithoutResult(); });
             }
         }
 

@@ -68,20 +68,20 @@ namespace Zaltanix.ZombiesWar.Gameplay.Effects
                 var sequence = DOTween.Sequence();
                 var particle = _onTargetParticlesPool.Provide<ParticleSystem>();
                             
-                // If the pool has no particle left, the heal is not sent either.
-                if (particle == null)
-                    return;
-
-                sequence.AppendCallback(() => 
+                // If the pool has no particle left, the heal is still sent without one.
+                if (particle != null)
                 {
-                    particle.transform.position = character.View.Body.position;
-                    particle.Play(true);
-                });
+                    sequence.AppendCallback(() => 
+                    {
+                        particle.transform.position = character.View.Body.position;
+                        particle.Play(true);
+                    });
 
-                // The particle returns to the pool 2 seconds after playing.
-                sequence.AppendInterval(2);
+                    // The particle returns to the pool 2 seconds after playing.
+                    sequence.AppendInterval(2);
 
-                sequence.AppendCallback(() => _onTargetParticlesPool.Free(particle.gameObject));
+                    sequence.AppendCallback(() => _onTargetParticlesPool.Free(particle.gameObject));
+                }
             }
             
             // The particle still plays on remote-faction characters, but no heal is sent for them.

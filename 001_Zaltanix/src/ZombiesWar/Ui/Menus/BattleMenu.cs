@@ -51,6 +51,7 @@ namespace Zaltanix.ZombiesWar.Ui.Menus
 
             GetComponent<CanvasGroup>().DOFade(1, .15f);
             _battleMenuAnimator.Initialize();
+            IsInitialized = true;
         }
 
         public void SetFactions(IFaction playerFaction, IFaction enemyFaction)

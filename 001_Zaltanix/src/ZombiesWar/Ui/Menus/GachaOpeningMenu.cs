@@ -123,8 +123,8 @@ namespace Zaltanix.ZombiesWar.Ui.Menus
             // Two effects are taken per card here (show and idle), and each reveal adds up to two
             // more; the list grows past this capacity as needed.
             _fxUsed = new List<GameObject>(prizes.Length * 2);
-            _prizeWidgets = new IGachaPrizeWidget[prizes.Length];
-            for (int i = 0; i < prizes.Length; i++)
+            _prizeWidgets = new IGachaPrizeWidget[Mathf.Min(prizes.Length, _prizesContainers.Length)];
+            for (int i = 0; i < _prizeWidgets.Length; i++)
             {
                 main.Append(CreateCardAppearsSequence(prizes[i], i, _prizesContainers[i]));
                 main.AppendInterval(_betweenPrizesDelay);

@@ -171,9 +171,9 @@ namespace Zaltanix.ZombiesWar.Ui.Menus
 		private void SubscribeLabels() {
 			IDisposable subscription = _userController.SubscribeLocal<int>("gold", value => {
 				// A _currentGold of 0 is treated as "no value shown yet". The first value, or any
-				// drop, is therefore written straight to the label. Only a rise or an equal value
+				// drop or unchanged value, is therefore written straight to the label. Only a rise
 				// from a nonzero start is animated.
-				if(value >= _currentGold && _currentGold != 0){
+				if(value > _currentGold && _currentGold != 0){
 					newGoldValue = value;
 					updatedGold = true;
 					// With the shop open and the bar shown, particles play at once. Otherwise the

@@ -291,6 +291,7 @@ namespace Zaltanix.ZombiesWar.Ui.Menus
 
 			// When nothing new is found, the seen level-up count is lowered to match, so later
 			// level-ups are counted again.
+			lastClickedLevelUps = new_levelup_count;
 			PlayerPrefs.SetInt ("last_seen_char_levelup", new_levelup_count);
 
 			return 0;

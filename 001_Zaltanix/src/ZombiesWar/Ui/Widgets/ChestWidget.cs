@@ -203,8 +203,9 @@ namespace Zaltanix.ZombiesWar.Ui.Widgets
                 else
                 {
                     Debug.Log("#chest widget# id = " + ChestSlotIndex + " is opening. So timer up");
-                    SetSlotAsUnlocking(model);
+                    // Set first: a timer already run out switches the slot to prepared.
                     State = SlotState.unlocking;
+                    SetSlotAsUnlocking(model);
                 }
 
             }
@@ -225,7 +226,7 @@ namespace Zaltanix.ZombiesWar.Ui.Widgets
         private void CleanArrow()
         {
             animatingSignal = false;
-            signal.DOKill();
+            signal.transform.DOKill();
             signal.gameObject.SetActive(false);
         }
 

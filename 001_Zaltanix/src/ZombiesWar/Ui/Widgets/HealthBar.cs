@@ -110,14 +110,11 @@ namespace Zaltanix.ZombiesWar.Ui.Widgets
 
 		private void SetPositiveProgress(float alpha)
 		{
-			if (_sequence == null)
-			{
-				_sequence = DG.Tweening.DOTween.Sequence();
-			}
-			else if (!_sequence.IsComplete())
+			if (_sequence != null && !_sequence.IsComplete())
 			{
 				_sequence.Complete();
 			}
+			_sequence = DG.Tweening.DOTween.Sequence();
 
 			const float progressBackgroundDelay = 0.5f;
 
@@ -133,22 +130,22 @@ namespace Zaltanix.ZombiesWar.Ui.Widgets
 
 		private void SetNegativeProgress(float alpha)
 		{
-			if (_sequence == null)
-			{
-				_sequence = DG.Tweening.DOTween.Sequence();
-			}
-			else if (!_sequence.IsComplete())
+			if (_sequence != null && !_sequence.IsComplete())
 			{
 				_sequence.Complete();
 			}
+			_sequence = DG.Tweening.DOTween.Sequence();
 
 			// When damaged, the primary drops in 0.1 s, flashes, and the secondary trails down
 			// over 0.5 s.
 			_sequence.Append(DG.Tweening.DOTween.To(() => _primaryBar.value, i => _primaryBar.value = i, alpha, 0.1f)
 				.SetEase(DG.Tweening.Ease.OutCubic));
 
-			// This reads _entity.Faction, so damage animation needs a bound entity with a faction.
-			_sequence.Append(_primaryForeground.DOColor(_entity.Faction.Color, 0.0f));
+			// With no faction, the foreground keeps its authored colour before the flash.
+			if (_entity.Faction != null)
+			{
+				_sequence.Append(_primaryForeground.DOColor(_entity.Faction.Color, 0.0f));
+			}
 			// OutFlash with overshoot 2 flashes to white and back to the faction colour within
 			// 0.25 s.
 			_sequence.Append(_primaryForeground.DOColor(Color.white, 0.25f).SetEase(DG.Tweening.Ease.OutFlash, 2.0f, 0.0f));
