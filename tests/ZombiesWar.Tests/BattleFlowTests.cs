@@ -236,6 +236,17 @@ namespace ZombiesWar.Tests
                 Assert.Equal("false", sent["victory"]);
             }
 
+            // A battle end that the server refuses leaves to the main menu, with no result.
+            using (var scene = Started())
+            {
+                int elo = scene.ServerPlayer.Elo;
+                scene.Container.ResolveId<ZombiesWarUserModel>("localplayer").lastBattleToken = "stale";
+                Kill(scene, scene.Battle.EnemyFaction.MainVehicle);
+                Assert.True(scene.PlayToEnd(2f));
+                Assert.True(MenuPrefabs.Menu<MainMenu>(scene.Menus).IsShown);
+                Assert.Equal(elo, scene.ServerPlayer.Elo);
+            }
+
             using (var scene = Started())
             {
                 int elo = scene.ServerPlayer.Elo;

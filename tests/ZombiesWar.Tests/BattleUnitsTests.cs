@@ -134,6 +134,19 @@ public class BattleUnitsTests
         Assert.Null(unit.Model);
 
         Assert.Same(unit, Spawn(1002, "ZOMBIE", 0, _enemy, Vector3.zero, Vector3.zero));
+
+        // A walk sent a second ago stands where the network time puts it, and stops at its end.
+        var late = characters.Spawn(1003, _battle.Network.Time - 1, "ZOMBIE", 0, Vector3.zero, Vector3.forward, new Vector3(0, 0, 4), _player);
+        Run(0.05f);
+        Assert.Equal(2.1f, late.transform.position.z, 2);
+        EngineLoop.Step(5f);
+        Assert.Equal(4f, late.transform.position.z, 3);
+
+        // A unit with no AI is disposed all the same.
+        late.AI = null;
+        characters.KillCharacter(1003);
+        Run(2.1f);
+        Assert.Null(late.Model);
     }
 
     [Fact]

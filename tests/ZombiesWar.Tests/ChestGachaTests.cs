@@ -150,8 +150,9 @@ public class ChestGachaTests : IDisposable
             new CharacterGachaPrizeModel { TemplateId = "BIKER", AmountDelta = 2, IsNew = true },
             new ItemGachaPrizeModel { TemplateId = "NO_SUCH_ITEM", AmountDelta = 9 },
         }, "WOODEN_BOX", "TEST", () => finished += 100);
-        // A second box queues its prizes and replaces the finish action for both.
-        _gacha.SetupGacha("CHEST_2", new GachaPrizeModel[] { new ResourceGachaPrizeModel { ResourceId = "gems", AmountDelta = 5 } }, "WOODEN_BOX", "TEST", () => finished++);
+        // A second box queues its prizes and replaces the finish action for both; it shows one card per container.
+        _gacha.SetupGacha("CHEST_2", Enumerable.Range(5, 5).Select(n => (GachaPrizeModel)new ResourceGachaPrizeModel { ResourceId = "gems", AmountDelta = n }).ToArray(),
+            "WOODEN_BOX", "TEST", () => finished++);
         _menus.TransitionTo(ZombiesWarMenuProvider.MenuType.Gacha, true);
         Assert.True(Active(_gacha, "_boxCamera") && !Active(_gacha, "_globalCamera") && !Active(_gacha, "_exitButton"));
         Step(0.25f);
@@ -184,10 +185,13 @@ public class ChestGachaTests : IDisposable
         Click(_gacha, "_exitButton");
         Assert.Equal(0, finished);
         Assert.All(cards, card => Assert.False(card.GameObject.activeSelf));
-        Step(3f);
+        Step(4f);
         var replay = Get<IGachaPrizeWidget[]>(_gacha, "_prizeWidgets");
-        Assert.Equal("5", Text(Assert.Single(replay), "_amountLabel"));
-        _gacha.OnBackgroundClicked();
+        Assert.Equal(new[] { "5", "6", "7", "8" }, replay.Select(card => Text(card, "_amountLabel")));
+        foreach (var card in replay)
+        {
+            _gacha.OnBackgroundClicked();
+        }
         Click(_gacha, "_exitButton");
         Assert.Equal(1, finished);
         Assert.True(!_gacha.gameObject.activeSelf && Active(_gacha, "_globalCamera") && !Active(_gacha, "_boxCamera"));
@@ -240,6 +244,7 @@ public class ChestGachaTests : IDisposable
         panel.OnShow();
         Assert.True(Active(panel, "previewCamera"));
         panel.OnClose(() => late++);
+        panel.OnClose();
         panel.OnClose();
         Assert.Equal((0, 1), (early, late));
         Assert.False(Active(panel, "previewCamera"));

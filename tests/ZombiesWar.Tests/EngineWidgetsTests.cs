@@ -4,6 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 using Zaltanix.Core.Game.Audio;
+using Zaltanix.ZombiesWar.Gameplay;
 using Zaltanix.ZombiesWar.Ui.Widgets;
 using Zenject;
 using static ZombiesWar.Example.MenuPrefabs;
@@ -121,6 +122,29 @@ namespace ZombiesWar.Tests
             Assert.False(bar.gameObject.activeSelf);
             bar.Show();
             Assert.True(bar.gameObject.activeInHierarchy);
+        }
+
+        [Fact]
+        public void HealthBarDropsThenTrailsOnEveryHitEvenWithNoFaction()
+        {
+            var prefab = ZombiesWar.Example.UnitPrefabs.HealthBarPrefab();
+            prefab.SetActive(true);
+            var bar = prefab.GetComponent<HealthBar>();
+            Slider primary = Get<Slider>(bar, "_primaryBar"), secondary = Get<Slider>(bar, "_secondaryBar");
+            bar.BindTo(new GameObject("Unit", typeof(Rigidbody)).AddComponent<CharacterGameplayView>());
+            bar.SetProgress(1f, false);
+
+            bar.SetProgress(0.5f);
+            EngineLoop.Step(1f);
+            Assert.Equal((0.5f, 0.5f), (primary.value, secondary.value));
+
+            // The second hit drops the bar in 0.1 s; the trail waits for the flash.
+            bar.SetProgress(0.2f);
+            EngineLoop.Step(0.2f);
+            Assert.Equal(0.2f, primary.value, 3);
+            Assert.Equal(0.5f, secondary.value);
+            EngineLoop.Step(1f);
+            Assert.Equal(0.2f, secondary.value, 3);
         }
 
         [Fact]
