@@ -32,8 +32,8 @@ namespace ZombiesWar.Example
                 AddMenu(provider, type, type.Name);
             Set(provider, "_mainBar", Menu<MainBar>(provider));
             Set(provider, "_loadingMenu", Menu<LoadingScreen>(provider));
-            var tabs = Menu<ShopMenu>(provider);
-            Set(tabs, "_tabs", new[] { Child(tabs.transform, "Gold"), Child(tabs.transform, "Gems"), Child(tabs.transform, "Characters") });
+            var shop = Menu<ShopMenu>(provider);
+            Set(shop, "_tabs", new[] { Child(shop.transform, "Gold"), Child(shop.transform, "Gems"), Child(shop.transform, "Characters") });
             Menu<MainMenu>(provider).GetComponentInChildren<Zaltanix.ZombiesWar.Ui.Widgets.OfferButton>(true).gameObject.AddComponent<Button>();
             foreach (var end in provider.GetComponentsInChildren<EndBattleMenu>(true))
                 Get<Button>(end, "_exitButton").gameObject.AddComponent<CanvasGroup>();

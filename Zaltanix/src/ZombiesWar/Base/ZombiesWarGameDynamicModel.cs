@@ -256,11 +256,11 @@ namespace Zaltanix.ZombiesWar.Base
 			{
 				if (_characterWarehouse.Find(uid) == null)
 				{
-					var decm = (ZombiesWarCharacterDynamicModel) GetCharacter(uid);
-					var cstm =
-						(ZombiesWarCharacterStaticModel) _gameStaticModel.GetCharacter(decm.templateId);
+					var characterDynamicModel = (ZombiesWarCharacterDynamicModel) GetCharacter(uid);
+					var characterStaticModel =
+						(ZombiesWarCharacterStaticModel) _gameStaticModel.GetCharacter(characterDynamicModel.templateId);
 
-					var character = CharacterFactory.CreateZombieWarCharacter(cstm, decm);
+					var character = CharacterFactory.CreateZombieWarCharacter(characterStaticModel, characterDynamicModel);
 
 					_characterWarehouse.Register(uid, character);
 				}

@@ -202,9 +202,9 @@ namespace Zaltanix.ZombiesWar.Multiplayer
                 // required, a single flag never triggers the event.
                 if (playerReady.Count == NumberOfPlayersRequired)
                 {
-                    foreach (var key in playerReady)
+                    foreach (var entry in playerReady)
                     {
-                        if (!key.Value)
+                        if (!entry.Value)
                         {
                             return;
                         }

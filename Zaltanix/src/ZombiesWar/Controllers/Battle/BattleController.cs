@@ -831,7 +831,7 @@ namespace Zaltanix.ZombiesWar.Controllers.Battle
         {
             MessageBus.Notify<CharacterDiesEvent>(new CharacterDiesEvent(character.Model));
 
-            bool hasEnemiesAlive = true;
+            bool allEnemiesDead = true;
 
             foreach (var entity in Characters)
             {
@@ -850,11 +850,11 @@ namespace Zaltanix.ZombiesWar.Controllers.Battle
 
                 if (entity.Model.IsDead == false)
                 {
-                    hasEnemiesAlive = false;
+                    allEnemiesDead = false;
                 }
             }
 
-            if (hasEnemiesAlive)
+            if (allEnemiesDead)
             {
                 this.PlayMakerFsm.SendEvent("ZOMBIEWAR / LAST_ENEMY_CHARACTER_DIED");
             }

@@ -35,7 +35,7 @@ namespace Zaltanix.ZombiesWar.PlayMaker.Actions {
                 // spawns 0.2 s after the first.
                 var spawnTime = BattleController.Network.NextSafeTime + i * 0.05f;
                 var flip = false;
-                var isVangedCharacter = false;
+                var isVanguard = false;
                 // A random offset within a square of side 2 × Radius on X and Z. Y stays at
                 // Position.
                 var spawnPosition = Position + Vector3.right * UnityEngine.Random.Range(-radius, radius) + Vector3.forward * UnityEngine.Random.Range(-radius, radius);
@@ -53,7 +53,7 @@ namespace Zaltanix.ZombiesWar.PlayMaker.Actions {
                     receiverMainVehiclePosition,
                     spawnTime,
                     flip,
-                    isVangedCharacter
+                    isVanguard
                 );
             }
 

@@ -227,33 +227,33 @@ namespace Zaltanix.ZombiesWar.Ui.Menus
 
                         // Chests created after the stored creation time count as new from this
                         // battle; -1 when unset makes every owned chest count.
-                        int oldestChest = PlayerPrefs.GetInt("LastCreationTime", -1);
+                        int lastCreationTime = PlayerPrefs.GetInt("LastCreationTime", -1);
 
                         ChestModel chestSet = null;
-                        bool createdAChest = true;
+                        bool chestLost = true;
                         foreach (string playerChest in _gameDynamicModel.PlayerChests)
                         {
                             var chestData = _gameDynamicModel.GetPlayerChest(playerChest);
                             // If several chests qualify, the last one in iteration order sets the
                             // icon and the analytics type.
-                            if (chestData.creationTime > oldestChest)
+                            if (chestData.creationTime > lastCreationTime)
                             {
                                 chestSet = _chestWarehouse.Find(chestData.id);
                                 boxIcon.sprite =
                                     _assetProvider.ProvideResourceByName<Sprite>(chestSet.template.icon);
-                                createdAChest = false;
+                                chestLost = false;
                             }
                         }
 
                         // When no newer chest exists the reward is treated as lost for lack of
                         // space, and the full icon is shown instead of the chest.
-                        if (createdAChest)
+                        if (chestLost)
                             SendChestAnalytic("CHEST_LOST_BY_LACK_OF_SPACE", string.Empty);
                         else
                             SendChestAnalytic("CHEST_OBTAINED", chestSet.template.id);
 
-                        chestFullIcon.SetActive(createdAChest);
-                        boxIcon.gameObject.SetActive(!createdAChest);
+                        chestFullIcon.SetActive(chestLost);
+                        boxIcon.gameObject.SetActive(!chestLost);
                         rewardLabel.gameObject.SetActive(true);
                         chestReward.gameObject.SetActive(true);
                         goldReward.gameObject.SetActive(true);

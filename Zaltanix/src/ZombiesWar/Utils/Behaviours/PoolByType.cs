@@ -50,8 +50,8 @@ namespace Zaltanix.ZombiesWar.Utils.Behaviours
         /// </summary>
         public void Dispose()
         {
-            foreach (var owner in new List<KeyValuePair<GameObject, ObjectPool>>(_owners))
-                Free(owner.Key);
+            foreach (var pair in new List<KeyValuePair<GameObject, ObjectPool>>(_owners))
+                Free(pair.Key);
         }
     }
 }
