@@ -17,7 +17,7 @@ using ZombiesWar.Example;
 namespace ZombiesWar.Tests
 {
     /// <summary>
-    /// Issue 7: a bot battle from its setup to its end, on the battle scene built by BattleScene.
+    /// A bot battle from its setup to its end, on the battle scene built by BattleScene.
     /// </summary>
     public class BattleFlowTests
     {

@@ -13,7 +13,7 @@ using ZombiesWar.Example;
 namespace ZombiesWar.Tests
 {
     /// <summary>
-    /// Issue 16: a unit's damage type and what a card play and a horde take, in the bot battle
+    /// A unit's damage type and what a card play and a horde take, in the bot battle
     /// BattleScene builds.
     /// </summary>
     public class BattleRulesTests

@@ -20,7 +20,7 @@ using ZombiesWar.Example;
 namespace ZombiesWar.Tests
 {
     /// <summary>
-    /// Issue 10: the bot opponent, the handshake, matchmaking, the lobby's multiplayer events and
+    /// The bot opponent, the handshake, matchmaking, the lobby's multiplayer events and
     /// the battle's PlayMaker steps, on the scene BattleScene builds.
     /// </summary>
     public class MultiplayerTests
