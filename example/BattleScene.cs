@@ -285,8 +285,7 @@ namespace ZombiesWar.Example
             Set(battle.Spells, "_characters", characters);
             Set(battle.Spells, "_spellPrefabs", new[] { SpellPrefab("FIREBALL"), SpellPrefab("HEAL") });
 
-            var resources = battle.Resources;
-            Set(resources, "_waterLabel", new GameObject("WaterLabel", typeof(RectTransform)).AddComponent<Text>());
+            Set(battle.Resources, "_waterLabel", new GameObject("WaterLabel", typeof(RectTransform)).AddComponent<Text>());
             for (int i = 0; i < Hand.Length; i++)
             {
                 Hand[i] = Child<CardWidget>(battle.Deck.gameObject, "Card" + i, typeof(RectTransform), typeof(CanvasGroup));

@@ -69,7 +69,6 @@ namespace zaltanix.chests {
             callStartOpen.Call( (CallBase callObject) => {
                 SendChestAnalytic("CHEST_START_OPEN", chestModel.templateId);
 
-                var callStartOpenTyped = (CallStartOpen)callObject;
                 if (successCallback != null) {
                     successCallback();
                 }
@@ -314,8 +313,7 @@ namespace zaltanix.chests {
         /// </summary>
         public TimeSpan GetOpenTimeLeft( ChestDynamicModel chestModel ) {
             var now        = _serverTime.GetServerTime();
-            var difference = chestModel.finishOpenTime - now;
-            return difference;
+            return chestModel.finishOpenTime - now;
         }
 
         /// <summary>
@@ -338,16 +336,12 @@ namespace zaltanix.chests {
         /// </summary>
         public int GetOpenInstantlyPriceQuantity( ChestDynamicModel chestModel, out TimeSpan timeLeft ) {
             timeLeft   = GetOpenTimeLeft(chestModel);
-            var result = GetOpenInstantlyPriceQuantity(timeLeft);
-
-            return result;
+            return GetOpenInstantlyPriceQuantity(timeLeft);
         }
 
         public int GetOpenInstantlyPriceQuantity( ChestModel chestModel, ref TimeSpan timeLeft ) {
             timeLeft   = GetOpenTimeLeft(chestModel);
-            var result = GetOpenInstantlyPriceQuantity(timeLeft);
-
-            return result;
+            return GetOpenInstantlyPriceQuantity(timeLeft);
         }
 
         #region Analytics
@@ -390,9 +384,7 @@ namespace zaltanix.chests {
             var resources = _buildingsController.resources;
             var timeInSeconds = (int) Math.Floor(timeLeft.TotalSeconds);
 
-            var result = resources.CalculateConversionToPremium( "time", timeInSeconds );
-
-            return result;
+            return resources.CalculateConversionToPremium( "time", timeInSeconds );
         }
 
         public string GetOpenInstantlyPriceResource() {

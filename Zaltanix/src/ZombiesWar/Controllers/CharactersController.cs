@@ -297,8 +297,7 @@ namespace Zaltanix.ZombiesWar.Controllers
                 return null;
             }
 
-            HealthBar widget = gameObject.GetComponent<HealthBar>();
-            return widget;
+            return gameObject.GetComponent<HealthBar>();
         }
         #endregion
 
@@ -329,14 +328,12 @@ namespace Zaltanix.ZombiesWar.Controllers
 
         public ZombiesWar.Characters.ZombiesWarCharacterStaticModel FindDefinition(string type)
         {            
-            var staticModel = _gameStaticModel.GetCharacter(type) as ZombiesWar.Characters.ZombiesWarCharacterStaticModel;
-            return staticModel;
+            return _gameStaticModel.GetCharacter(type) as ZombiesWar.Characters.ZombiesWarCharacterStaticModel;
         }
 
         public ZombiesWar.Characters.ZombiesWarCharacterDynamicModel FindInstance(string type)
         {
-            var instance = _gameDynamicModel.GetCharacter(type) as ZombiesWar.Characters.ZombiesWarCharacterDynamicModel;
-            return instance;
+            return _gameDynamicModel.GetCharacter(type) as ZombiesWar.Characters.ZombiesWarCharacterDynamicModel;
         }
 
         /// <summary>

@@ -37,8 +37,6 @@ namespace Zaltanix.ZombiesWar.Multiplayer
         /// </summary>
         protected BotConfig GetRandomBot()
         {
-            BotConfig result;
-
             List<BotConfig> validBots = new List<BotConfig>();
 
             foreach (string botConfigKey in _gameData.BotList.Keys)
@@ -50,9 +48,7 @@ namespace Zaltanix.ZombiesWar.Multiplayer
                 }
             }
 
-            result = validBots[Random.Range(0, validBots.Count)];
-
-            return result;
+            return validBots[Random.Range(0, validBots.Count)];
         }
 
         /// <summary>

@@ -28,7 +28,7 @@ namespace ZombiesWar.Controllers.Characters
             _healArea.IsOneShot = false;
             _healArea.Radius = 6;
             // 0.25 ticks per second, meaning one heal every 4 seconds.
-            _healArea.TicksPerSecond = 4f / 16f;
+            _healArea.TicksPerSecond = 0.25f;
             _healArea.DamageEffectApplier.Amount = 0;
             _healArea.DamageEffectApplier.DamageType = EDamageType.Ranged;
             _healArea.DamageEffectApplier.Faction = Model.Faction;

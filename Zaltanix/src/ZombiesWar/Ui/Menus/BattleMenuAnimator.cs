@@ -10,11 +10,11 @@ namespace Zaltanix.ZombiesWar.Ui.Menus
     /// Lays out the battle screen's start state and returns DOTween sequences that slide and fade
     /// each part into place; the caller decides when to play them.
     /// </summary>
-    public class BattleMenuAnimator : MonoBehaviour, global::Zaltanix.ZombiesWar.Utils.Behaviours.IInitializable,
+    public class BattleMenuAnimator : MonoBehaviour, Zaltanix.ZombiesWar.Utils.Behaviours.IInitializable,
         Zenject.IInitializable
     {
         private bool initialized;
-        bool global::Zaltanix.ZombiesWar.Utils.Behaviours.IInitializable.IsInitialized => initialized;
+        bool Zaltanix.ZombiesWar.Utils.Behaviours.IInitializable.IsInitialized => initialized;
         
         //Variables to Animate
         [SerializeField] private GameObject player1Info;

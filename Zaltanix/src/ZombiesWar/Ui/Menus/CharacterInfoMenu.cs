@@ -109,8 +109,6 @@ namespace Zaltanix.ZombiesWar.Ui.Menus
                 LocalizationSystem.ECategory.UI);
             var rarityColor = ZombiesWarCharacterModel.GetRarityColor(characterStaticModel.Rarity);
             _rarityLabel.color = rarityColor;
-            rarityColor = ZombiesWarCharacterModel.GetRarityColor(characterStaticModel.Rarity);
-            _rarityLabel.color = rarityColor;
             _headerBackground.color = rarityColor;
             _headerExtensionBackground.color = rarityColor;
 

@@ -367,8 +367,7 @@ namespace Zaltanix.ZombiesWar.Ui.Menus
         {
             if (prizeIndex < 0) return false;
             if (prizeIndex >= _prizeWidgets.Length) return false;
-            var widget = _prizeWidgets[prizeIndex];
-            return widget.IsRevealed;
+            return _prizeWidgets[prizeIndex].IsRevealed;
         }
 
         private int IndexOf(IGachaPrizeWidget prizeWidget)

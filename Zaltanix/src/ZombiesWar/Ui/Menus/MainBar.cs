@@ -85,7 +85,6 @@ namespace Zaltanix.ZombiesWar.Ui.Menus
 			currentFragments = _dynamicModel.GetMainCharacter().fragments;
 			_shopButton.onClick.RemoveAllListeners();
 			_chatButton.onClick.RemoveAllListeners();
-			_chatButton.onClick.RemoveAllListeners();
 			_settingsButton.onClick.RemoveListener(OnClickOptions);
 			_addGemsButton.onClick.RemoveAllListeners();
 			_addGoldButton.onClick.RemoveAllListeners();
@@ -178,8 +177,8 @@ namespace Zaltanix.ZombiesWar.Ui.Menus
 					updatedGold = true;
 					// With the shop open and the bar shown, particles play at once. Otherwise the
 					// gain waits for the next DoShow.
-					GameObject gameObject = GameObject.Find ("ShopMenu");
-					if (gameObject != null && gameObject.activeInHierarchy && active) {
+					GameObject shopMenuObject = GameObject.Find ("ShopMenu");
+					if (shopMenuObject != null && shopMenuObject.activeInHierarchy && active) {
 						ShowParticles ();
 					}
 				}else{
@@ -192,8 +191,8 @@ namespace Zaltanix.ZombiesWar.Ui.Menus
 					if(value >= _currentGems && _currentGems != 0){
 						newGemsValue = value;
 						updatedGems = true;
-						GameObject gameObject = GameObject.Find("ShopMenu");
-						if (gameObject != null && gameObject.activeInHierarchy && active) {
+						GameObject shopMenuObject = GameObject.Find("ShopMenu");
+						if (shopMenuObject != null && shopMenuObject.activeInHierarchy && active) {
 							ShowParticles();
 						}
 					}else{
@@ -258,9 +257,7 @@ namespace Zaltanix.ZombiesWar.Ui.Menus
 
 		public Vector3 GetResourceWidgetLocation(string resource)
 		{
-			var retVal = Vector3.zero;
-
-			return retVal;
+			return Vector3.zero;
 		}
 
 

@@ -232,9 +232,8 @@ namespace Zaltanix.ZombiesWar.Ui.Menus
 			}
 
 			foreach (string key in keys) {
-				var character = _gameDynamicModel.CharacterWarehouse.Find(key) as ZombiesWarCharacterModel;
-				// Find is cast with "as", so a key with no matching character throws on the next
-				// line.
+				var character = _gameDynamicModel.CharacterWarehouse.Find(key);
+				// Find gives null for a key with no matching character, which throws on the next line.
 				if (character.ReadyToEvolve && character.FullTemplate.Usable)
 				{
 					retVal++;
@@ -253,7 +252,7 @@ namespace Zaltanix.ZombiesWar.Ui.Menus
 			}
 
 			foreach (string key in keys) {
-				var character = _gameDynamicModel.CharacterWarehouse.Find(key) as ZombiesWarCharacterModel;
+				var character = _gameDynamicModel.CharacterWarehouse.Find(key);
 				if (character.FullTemplate.Usable)
 				{
 					retVal++;
@@ -457,7 +456,7 @@ namespace Zaltanix.ZombiesWar.Ui.Menus
 			}
 
 			foreach (string key in keys) {
-				var character = _gameDynamicModel.CharacterWarehouse.Find(key) as ZombiesWarCharacterModel;
+				var character = _gameDynamicModel.CharacterWarehouse.Find(key);
 
 				// The first visit after a character appears shows it as new and records that, so
 				// later visits show it as seen.

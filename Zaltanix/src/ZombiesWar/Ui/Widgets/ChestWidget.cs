@@ -503,9 +503,8 @@ namespace Zaltanix.ZombiesWar.Ui.Widgets
         private void AskOpenChestInmediatly()
         {
             TimeSpan time = default(TimeSpan);
-            int quantity;
             // Price is fixed when the dialog opens; it is not recomputed when the player accepts.
-            quantity = _chestSystem.GetOpenInstantlyPriceQuantity(this.Model, ref time);
+            int quantity = _chestSystem.GetOpenInstantlyPriceQuantity(this.Model, ref time);
             _menuProvider.ShowDialogPopup("UI_OPEN_INMEDIATLY", () =>
             {
                 _resourceController.CheckResource("gems", quantity, () =>
@@ -569,9 +568,7 @@ namespace Zaltanix.ZombiesWar.Ui.Widgets
             // When no gacha menu is registered, prizes are granted but nothing is shown.
             if (menu != null)
             {
-                GachaPrizeModel[] model;
-                model = _gachaSystem.ConvertFromLegacy(prizes);
-                menu.SetupGacha(this.Model.Id, model, this.Model.template.id, "CHEST_WIDGET");
+                menu.SetupGacha(this.Model.Id, _gachaSystem.ConvertFromLegacy(prizes), this.Model.template.id, "CHEST_WIDGET");
                 this._menuProvider.TransitionTo(ZombiesWarMenuProvider.MenuType.Gacha, true);
             }
         }

@@ -32,8 +32,7 @@ namespace Zaltanix.Zombies.UI.Widgets.Gacha
 
 			// The sprite is looked up by the resource id itself, while item prizes use the static
 			// model's id.
-			var sprite = _assetProvider.ProvideResourceByName<Sprite>(model.ResourceId);
-			_resourceIcon.sprite = sprite;
+			_resourceIcon.sprite = _assetProvider.ProvideResourceByName<Sprite>(model.ResourceId);
 			_amountLabel.text = model.AmountDelta.ToDotSeparated();
 			base.Show(model);
 		}

@@ -30,8 +30,7 @@ namespace Zaltanix.ZombiesWar.Ui.Widgets.Gacha
 				return;
 			}
 
-			var sprite = _assetProvider.ProvideResourceByName<Sprite>(itemStaticModel.id);
-			_image.sprite = sprite;
+			_image.sprite = _assetProvider.ProvideResourceByName<Sprite>(itemStaticModel.id);
 			_amountLabel.text = "x" + model.AmountDelta.ToDotSeparated();
 			base.Show(model);
 		}
